@@ -73,7 +73,7 @@ public class AccountPickWindow : MonoBehaviour {
 	public void SetPanel() {
 		if (FacebookManager.IsInitialized && FacebookManager.IsLoggedIn) {
 			int size = 100;
-            string url = string.Format ("{0}{1}/picture?height={2}&width={3}", Constants.GraphUrl, AccessToken.CurrentAccessToken.UserId, size, size);
+            string url = string.Format ("{0}{1}/picture?height={2}&width={3}", Facebook.Unity.Constants.GraphUrl, AccessToken.CurrentAccessToken.UserId, size, size);
             fb_photo.PhotoUrl = url;
 			fb_username.text = User.facebook_name;
         }

@@ -161,7 +161,7 @@ public class FBInvitiation : MonoBehaviour, IIItemListHandler
         }
     }
     public void GetFBPermissionBtnClicked(){
-        AudioManager.instance.PlaySound();
+        AudioManager.instance.PlaySound(0);
         // After the permission is granted the state returns to LOADING and the first page query
         // runs.
         FBExtension.GetNewPermission("user_friends",(result) =>
@@ -252,7 +252,7 @@ public class FBInvitiation : MonoBehaviour, IIItemListHandler
     }
     public void OnInviteBtnClicked()
     {
-        AudioManager.instance.PlaySound();
+        AudioManager.instance.PlaySound(0);
         invitationInProgressList = new List<FacebookFriendsViewModel.Friend>();
         // Dictionary order decides which selected friends are sent when more than
         // maxSendInvitationOneTime are selected.

@@ -200,7 +200,7 @@ public class FacebookManager : MonoBehaviour
 		if (loginResult)
 		{
 			// FB Avatar
-			User.SetPhotoUrl(string.Format("{0}{1}/picture?height={2}&width={3}", Constants.GraphUrl,
+			User.SetPhotoUrl(string.Format("{0}{1}/picture?height={2}&width={3}", Facebook.Unity.Constants.GraphUrl,
 				AccessToken.CurrentAccessToken.UserId,
 				128,
 				128));

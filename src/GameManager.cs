@@ -414,6 +414,8 @@ public class GameManager : MonoBehaviour, IItemListRecycleHandler
 
         if (saveData.categoriesDictEnglish == null)
             saveData.categoriesDictEnglish = new Dictionary<int, bool[]>();
+        if (saveData.categoriesDictGerman == null)
+            saveData.categoriesDictGerman = new Dictionary<int, bool[]>();
         if (saveData.categoriesDictSpanish == null)
             saveData.categoriesDictSpanish = new Dictionary<int, bool[]>();
         if (saveData.categoriesDictTurkish == null)

@@ -1,0 +1,272 @@
+// The host's part of the device (what Unity's player did around the game): settings, the game server,
+// the scenes, the typed commands and the printed screen. Used by Program and by the tests.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text;
+using Backend;
+using Player.Scenes;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public sealed class HostOptions
+    {
+        public string DataDir = "playerdata";
+        public string ServerUrl;        // null: start the backend stand-in in-process (<DataDir>/backend)
+        public string FacebookFile;     // null: the default stand-in account
+        public IEnumerable<string> Apps = new string[0];
+    }
+
+    public static class GameHost
+    {
+        const string ServerPrefix = "https://backend.puzzlegame.example/";
+        static BackendServer server;
+
+        public static TextWriter Out = Console.Out;
+        public static string ServerUrl { get; private set; }
+
+        // The game's own types that keep state in statics: a start begins them afresh, as a new process would.
+        static readonly Type[] GameStatics =
+        {
+            typeof(User), typeof(BestHTTPScript), typeof(FacebookManager), typeof(Localization), typeof(LocalizationConfigs),
+            typeof(PuzzleDB), typeof(SaveLoad), typeof(PlaySettings), typeof(GameManager), typeof(Board), typeof(Header),
+            typeof(MenuPanel), typeof(MessageDialog), typeof(StoreWindow), typeof(SpinWheel), typeof(DailyHintWindow),
+            typeof(LanguageWindow), typeof(FBInviteWindow), typeof(PuzzleCompleteScreen), typeof(ParticleHolder),
+            typeof(AudioManager), typeof(AvatarSelectionWindow), typeof(CompleteProject.Purchaser),
+        };
+
+        public static void Start(HostOptions o)
+        {
+            Stop();
+            EngineLoop.Reset();
+            string data = Path.GetFullPath(o.DataDir ?? "playerdata");
+            Directory.CreateDirectory(data);
+            EngineLoop.DataPath = data;
+            EngineLoop.NetworkOn = true;
+            Facebook.Unity.FB.AccountFile = o.FacebookFile != null ? Path.GetFullPath(o.FacebookFile)
+                : Path.Combine(AppContext.BaseDirectory, "Facebook", "account.json");
+            AndroidDevice.InstalledApps.Clear();
+            foreach (string a in o.Apps ?? new string[0]) if (a.Trim().Length > 0) AndroidDevice.InstalledApps.Add(a.Trim());
+            ResetStatics();
+
+            if (o.ServerUrl == null) server = BackendServer.Start(Path.Combine(data, "backend"));
+            string url = o.ServerUrl ?? server.Url;
+            if (!url.EndsWith("/")) url += "/";
+            ServerUrl = url;
+            foreach (FieldInfo f in typeof(BestHTTPScript).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (f.Name.StartsWith("SERVER_URL_") && f.GetValue(null) is string s && s.StartsWith(ServerPrefix))
+                    f.SetValue(null, url + s.Substring(ServerPrefix.Length));
+            }
+            Facebook.Unity.FB.GraphBase = url + "graph/";
+
+            EngineLoop.RegisterScene(SplashScene.Name, SplashScene.Build);
+            EngineLoop.RegisterScene(MainScene.Name, MainScene.Build);
+            EngineLoop.LoadScene(SplashScene.Name);
+            EngineLoop.RunFrame();
+        }
+
+        public static void Stop()
+        {
+            if (server != null) server.Dispose();
+            server = null;
+        }
+
+        static void ResetStatics()
+        {
+            foreach (Type t in GameStatics)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                // Runs the type's static initializer again (reflection's Invoke would not).
+                if (t.TypeInitializer == null) continue;
+                DynamicMethod dm = new DynamicMethod("Init" + t.Name, null, Type.EmptyTypes, t.Module, true);
+                ILGenerator il = dm.GetILGenerator();
+                il.Emit(OpCodes.Call, t.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                dm.Invoke(null, null);
+            }
+        }
+
+        // One typed command; one frame runs after it.
+        public static void Command(string line)
+        {
+            string[] w = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0) return;
+            string arg = w.Length > 1 ? w[1].Trim() : "";
+            switch (w[0].ToLowerInvariant())
+            {
+                case "screen":
+                    Out.Write(Screen());
+                    break;
+                case "click":
+                    GameObject go = EngineLoop.Find(arg);
+                    if (go == null) Out.WriteLine("no object: " + arg);
+                    else if (!go.activeInHierarchy) Out.WriteLine("not shown: " + arg);
+                    else EngineLoop.Click(go);
+                    break;
+                case "drag":
+                    Drag(arg);
+                    break;
+                case "key":
+                    if (Enum.TryParse(arg, true, out KeyCode k)) EngineLoop.KeyDown(k);
+                    else Out.WriteLine("no key: " + arg);
+                    break;
+                case "wait":
+                    if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float s)) EngineLoop.RunSeconds(s);
+                    else Out.WriteLine("wait SECONDS");
+                    break;
+                case "network":
+                    EngineLoop.NetworkOn = arg.ToLowerInvariant() != "off";
+                    break;
+                case "dump":
+                    foreach (GameObject d in EngineLoop.AllObjects()) if (d.name == arg) { Out.WriteLine(PathOf(d) + " self=" + d.activeSelf + " hier=" + d.activeInHierarchy + " scale=" + d.transform.localScale + " pos=" + d.transform.position + (d.transform is RectTransform rr ? " size=" + rr.sizeDelta : "")); }
+                    break;
+                case "quit":
+                    return;
+                default:
+                    Out.WriteLine("unknown command: " + w[0] + " (screen, click PATH, drag X,Y X,Y ..., key NAME, wait SECONDS, network on|off, quit)");
+                    return;
+            }
+            EngineLoop.RunFrame();
+        }
+
+        // Press at the first point, move through the others a few frames each, release at the last.
+        static void Drag(string arg)
+        {
+            List<Vector2> pts = new List<Vector2>();
+            foreach (string p in arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] xy = p.Split(',');
+                if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                    || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                {
+                    Out.WriteLine("drag X,Y X,Y ...");
+                    return;
+                }
+                pts.Add(new Vector2(x, y));
+            }
+            if (pts.Count == 0) return;
+            EngineLoop.Press(pts[0]);
+            EngineLoop.RunFrames(3);
+            for (int i = 1; i < pts.Count; i++)
+            {
+                EngineLoop.Move(pts[i]);
+                EngineLoop.RunFrames(3);
+            }
+            EngineLoop.Release(pts[pts.Count - 1]);
+        }
+
+        // What is shown: each visible Text with its path, screen position and text, and each clickable
+        // object with its path and whether it is interactable. Only the canvas is drawn; objects shrunk
+        // to nothing, masked to nothing, transparent or off the screen are not shown.
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
+            List<string[]> paths = Paths();
+            foreach (GameObject root in EngineLoop.AllObjects())
+                if (root.transform.parent == null && root.name == "Canvas") Walk(root, sb, paths);
+            return sb.ToString();
+        }
+
+        static void Walk(GameObject go, StringBuilder sb, List<string[]> paths)
+        {
+            if (!go.activeInHierarchy) return;
+            Transform t = go.transform;
+            if (Mathf.Abs(t.localScale.x) < 1e-3f || Mathf.Abs(t.localScale.y) < 1e-3f) return;
+            RectTransform rt = t as RectTransform;
+            Mask mask = go.GetComponent<Mask>();
+            if (mask != null && mask.enabled && rt != null && (rt.rect.width < 1f || rt.rect.height < 1f)) return;
+
+            Vector2 at = Pos(t, rt);
+            bool onScreen = at.x >= 0f && at.x <= 1242f && at.y >= 0f && at.y <= 2208f;
+            Text text = go.GetComponent<Text>();
+            if (onScreen && text != null && text.enabled && text.text.Length > 0 && text.color.a > 0.01f)
+                sb.Append("text   ").Append(PathOf(go, paths)).Append(' ').Append(Show(at)).Append(" \"")
+                  .Append(text.text.Replace("\n", "\\n")).Append("\"\n");
+
+            Graphic g = go.GetComponent<Graphic>();
+            if (onScreen && (g == null || g.enabled))
+            {
+                Selectable sel = go.GetComponent<Selectable>();
+                EventTrigger et = go.GetComponent<EventTrigger>();
+                if (sel is Button || sel is Toggle)
+                {
+                    if (sel.enabled)
+                    {
+                        sb.Append(sel is Button ? "button " : "toggle ").Append(PathOf(go, paths)).Append(' ').Append(Show(at));
+                        if (sel is Toggle tg) sb.Append(tg.isOn ? " on" : " off");
+                        sb.Append(sel.IsInteractable() ? " interactable\n" : " not-interactable\n");
+                    }
+                }
+                else if (et != null && et.enabled)
+                    sb.Append("touch  ").Append(PathOf(go, paths)).Append(' ').Append(Show(at)).Append(" interactable\n");
+            }
+            foreach (Transform c in t) Walk(c.gameObject, sb, paths);
+        }
+
+        // Screen pixels of the rect's centre (screen (0,0) is the bottom-left corner).
+        static Vector2 Pos(Transform t, RectTransform rt)
+        {
+            Vector3 p = rt != null ? t.TransformPoint(new Vector3(rt.rect.x + rt.rect.width / 2f, rt.rect.y + rt.rect.height / 2f, 0f)) : t.position;
+            return new Vector2(p.x + 621f, p.y + 1104f);
+        }
+
+        static string Show(Vector2 p) { return "(" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y) + ")"; }
+
+        // The shortest tail of the object's path of names (Name[k] among equal siblings) that no other
+        // object of the scene shares, so it finds the object and reads well.
+        public static string PathOf(GameObject go) { return PathOf(go, Paths()); }
+
+        static string PathOf(GameObject go, List<string[]> all)
+        {
+            string[] segs = Segments(go);
+            for (int len = 1; len < segs.Length; len++)
+            {
+                int hits = 0;
+                foreach (string[] o in all)
+                    if (o.Length >= len && EndsWith(o, segs, len) && ++hits > 1) break;
+                if (hits == 1) return string.Join("/", segs, segs.Length - len, len);
+            }
+            return string.Join("/", segs);
+        }
+
+        static bool EndsWith(string[] o, string[] segs, int len)
+        {
+            for (int i = 1; i <= len; i++) if (o[o.Length - i] != segs[segs.Length - i]) return false;
+            return true;
+        }
+
+        static List<string[]> Paths()
+        {
+            List<string[]> r = new List<string[]>();
+            foreach (GameObject g in EngineLoop.AllObjects()) r.Add(Segments(g));
+            return r;
+        }
+
+        static string[] Segments(GameObject go)
+        {
+            List<string> segs = new List<string>();
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                int n = 0, k = 0;
+                if (t.parent != null)
+                    foreach (Transform s in t.parent)
+                    {
+                        if (s.name != t.name) continue;
+                        if (s == t) k = n;
+                        n++;
+                    }
+                segs.Insert(0, n > 1 ? t.name + "[" + k + "]" : t.name);
+            }
+            return segs.ToArray();
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the AppsFlyer Unity plugin (attribution): keys are kept, events are logged, and the
+// conversion data of this (organic) install is raised on AppsFlyerTrackerCallbacks on a later frame.
+using System;
+using System.Collections.Generic;
+using MiniJSON;
+using UnityEngine;
+
+public static class AppsFlyer
+{
+    static string devKey, appId, gcmProjectNumber;
+    static readonly DateTime installTime = DateTime.UtcNow;
+
+    internal static void ResetState() { devKey = appId = gcmProjectNumber = null; }
+
+    static void Report(string text) { Debug.Log("[AppsFlyer] " + text); }
+
+    public static void setAppsFlyerKey(string key) { devKey = key; Report("setAppsFlyerKey " + key); }
+    public static void setAppID(string id) { appId = id; Report("setAppID " + id); }
+    public static void setGCMProjectNumber(string number) { gcmProjectNumber = number; Report("setGCMProjectNumber " + number); }
+
+    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
+    {
+        Report("trackRichEvent " + eventName + " " + Json.Serialize(eventValues));
+    }
+
+    // The conversion data needs the tracker's keys and a connection; it arrives once both are there.
+    public static void loadConversionData(string callbackObject)
+    {
+        Report("loadConversionData " + callbackObject);
+        EngineLoop.Post(Deliver);
+    }
+
+    static void Deliver()
+    {
+        if (string.IsNullOrEmpty(devKey) || string.IsNullOrEmpty(appId))
+        {
+            Report("no dev key / app id: conversion data not loaded");
+            return;
+        }
+        if (!EngineLoop.NetworkOn) { EngineLoop.Post(Deliver, 25); return; }
+        var data = new Dictionary<string, object>
+        {
+            { "af_status", "Organic" }, { "af_message", "organic install" }, { "is_first_launch", true },
+            { "install_time", installTime.ToString("yyyy-MM-dd HH:mm:ss.fff") }
+        };
+        string json = Json.Serialize(data);
+        Report("OnConversionDataRecieved " + json);
+        AppsFlyerTrackerCallbacks.Raise(json);
+    }
+}
+
+public static class AppsFlyerTrackerCallbacks
+{
+    public static event Action<string> OnConversionDataRecieved;
+
+    internal static void ResetState() { OnConversionDataRecieved = null; }
+
+    internal static void Raise(string conversionData)
+    {
+        if (OnConversionDataRecieved != null) OnConversionDataRecieved(conversionData);
+    }
+}

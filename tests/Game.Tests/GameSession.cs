@@ -1,0 +1,132 @@
+// Runs the player as a fresh process would: each session loads Player and the game's assembly into its
+// own load context, so the game's statics start anew, as on a real restart. The backend stand-in runs in
+// the test's context and outlives restarts, as the real server does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using Backend;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class Device : IDisposable
+    {
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        public readonly BackendServer Server;
+        public GameSession Session;
+
+        public Device() { Server = BackendServer.Start(Path.Combine(DataDir, "backend")); }
+
+        /// <summary>Starts the game (again) on this device's data folder, as a new process would.</summary>
+        public GameSession Start(string facebookFile = null, string apps = null, bool toMenu = true)
+        {
+            Session?.Dispose();
+            Session = new GameSession(this, facebookFile, apps);
+            if (toMenu) Session.WaitFor(() => Session.Screen().Contains("PlayButton"), 30);
+            return Session;
+        }
+
+        public void Dispose() { Session?.Dispose(); Server.Dispose(); }
+    }
+
+    public sealed class GameSession : IDisposable
+    {
+        sealed class Context : AssemblyLoadContext
+        {
+            readonly string dir;
+            public Context(string dir) : base(true) { this.dir = dir; }
+            protected override Assembly Load(AssemblyName name)
+            {
+                string path = Path.Combine(dir, name.Name + ".dll");
+                if (name.Name is "Player" or "Game" or "LitJson" or "Newtonsoft.Json" && File.Exists(path))
+                    return LoadFromAssemblyPath(path);
+                return null;
+            }
+        }
+
+        readonly Context context;
+        readonly Assembly game;
+        readonly Type host;
+        public readonly StringBuilder Log = new StringBuilder();
+
+        public GameSession(Device device, string facebookFile, string apps)
+        {
+            string dir = AppContext.BaseDirectory;
+            context = new Context(dir);
+            Assembly player = context.LoadFromAssemblyName(new AssemblyName("Player"));
+            game = context.LoadFromAssemblyName(new AssemblyName("Game"));
+            host = player.GetType("Player.GameHost");
+            Set("UnityEngine.EngineLoop", "LogSink", (Action<string>)(s => { lock (Log) Log.AppendLine(s); }));
+            Set("UnityEngine.EngineLoop", "Seed", 7);
+            object options = Activator.CreateInstance(player.GetType("Player.HostOptions"));
+            SetMember(options, "DataDir", Path.Combine(device.DataDir, "game"));
+            SetMember(options, "ServerUrl", device.Server.Url);
+            SetMember(options, "FacebookFile", facebookFile ?? Path.Combine(dir, "Facebook", "account.json"));
+            SetMember(options, "Apps", (apps ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries));
+            host.GetMethod("Start").Invoke(null, new[] { options });
+        }
+
+        public string Screen() => (string)host.GetMethod("Screen").Invoke(null, null);
+
+        /// <summary>Runs a typed command, as the player does; one frame runs after it.</summary>
+        public GameSession Do(params string[] commands)
+        {
+            foreach (string c in commands) host.GetMethod("Command").Invoke(null, new object[] { c });
+            return this;
+        }
+
+        public GameSession Wait(float seconds) => Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
+        /// <summary>Runs game time until the condition holds; fails after the given game seconds.</summary>
+        public void WaitFor(Func<bool> condition, float seconds = 10)
+        {
+            for (float t = 0; t < seconds; t += 0.1f)
+            {
+                if (condition()) return;
+                Call("UnityEngine.EngineLoop", "RunFrames", 5);
+            }
+            Assert.True(condition(), "timed out; screen:\n" + Screen() + "\nlog:\n" + Log);
+        }
+
+        public bool Shows(string text) => Screen().Contains(text);
+
+        public Type T(string name) => game.GetType(name, true);
+        public object Get(string type, string member)
+        {
+            Type t = T(type);
+            var f = t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+            return f != null ? f.GetValue(null) : t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+        public void Set(string type, string member, object value)
+        {
+            Type t = T(type);
+            var f = t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+            if (f != null) f.SetValue(null, value);
+            else t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        }
+        public object Call(string type, string method, params object[] args) =>
+            T(type).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+                .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);
+
+        public int Coins => (int)Get("User", "coins");
+        public int Pref(string key) => (int)Call("UnityEngine.PlayerPrefs", "GetInt", key, 0);
+
+        static void SetMember(object o, string name, object value)
+        {
+            var f = o.GetType().GetField(name);
+            if (f != null) f.SetValue(o, value); else o.GetType().GetProperty(name).SetValue(o, value);
+        }
+
+        public void Dispose()
+        {
+            try { host.GetMethod("Stop").Invoke(null, null); } catch (Exception) { }
+            context.Unload();
+        }
+    }
+}
