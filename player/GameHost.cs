@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Reflection.Emit;
 using System.Text;
 using Backend;
 using Player.Scenes;
@@ -31,16 +30,6 @@ namespace Player
         public static TextWriter Out = Console.Out;
         public static string ServerUrl { get; private set; }
 
-        // The game's own types that keep state in statics: a start begins them afresh, as a new process would.
-        static readonly Type[] GameStatics =
-        {
-            typeof(User), typeof(BestHTTPScript), typeof(FacebookManager), typeof(Localization), typeof(LocalizationConfigs),
-            typeof(PuzzleDB), typeof(SaveLoad), typeof(PlaySettings), typeof(GameManager), typeof(Board), typeof(Header),
-            typeof(MenuPanel), typeof(MessageDialog), typeof(StoreWindow), typeof(SpinWheel), typeof(DailyHintWindow),
-            typeof(LanguageWindow), typeof(FBInviteWindow), typeof(PuzzleCompleteScreen), typeof(ParticleHolder),
-            typeof(AudioManager), typeof(AvatarSelectionWindow), typeof(CompleteProject.Purchaser),
-        };
-
         public static void Start(HostOptions o)
         {
             Stop();
@@ -53,7 +42,6 @@ namespace Player
                 : Path.Combine(AppContext.BaseDirectory, "Facebook", "account.json");
             AndroidDevice.InstalledApps.Clear();
             foreach (string a in o.Apps ?? new string[0]) if (a.Trim().Length > 0) AndroidDevice.InstalledApps.Add(a.Trim());
-            ResetStatics();
 
             if (o.ServerUrl == null) server = BackendServer.Start(Path.Combine(data, "backend"));
             string url = o.ServerUrl ?? server.Url;
@@ -76,23 +64,6 @@ namespace Player
         {
             if (server != null) server.Dispose();
             server = null;
-        }
-
-        static void ResetStatics()
-        {
-            foreach (Type t in GameStatics)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly)
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                // Runs the type's static initializer again (reflection's Invoke would not).
-                if (t.TypeInitializer == null) continue;
-                DynamicMethod dm = new DynamicMethod("Init" + t.Name, null, Type.EmptyTypes, t.Module, true);
-                ILGenerator il = dm.GetILGenerator();
-                il.Emit(OpCodes.Call, t.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                dm.Invoke(null, null);
-            }
         }
 
         // One typed command; one frame runs after it.
@@ -125,9 +96,6 @@ namespace Player
                     break;
                 case "network":
                     EngineLoop.NetworkOn = arg.ToLowerInvariant() != "off";
-                    break;
-                case "dump":
-                    foreach (GameObject d in EngineLoop.AllObjects()) if (d.name == arg) { Out.WriteLine(PathOf(d) + " self=" + d.activeSelf + " hier=" + d.activeInHierarchy + " scale=" + d.transform.localScale + " pos=" + d.transform.position + (d.transform is RectTransform rr ? " size=" + rr.sizeDelta : "")); }
                     break;
                 case "quit":
                     return;

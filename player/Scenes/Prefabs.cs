@@ -65,6 +65,7 @@ namespace Player.Scenes
             Ui.TopLeft(p.PuzzleItem);
             PuzzleItem pi = p.PuzzleItem.AddComponent<PuzzleItem>();
             pi.puzzleButton = Ui.On(pbtn, pi, "OnPuzzleButtonClicked");
+            pbtn.interactable = false;
             pi.puzzleText = Ui.Txt("PuzzleText", pbtn.transform, 275, 40, 551, 70, "", 48);
             Ui.TopLeft(Ui.Obj("Letters", pbtn.transform, 0, 0, 551, 551));
             pi.checkImage = Ui.Img("Check", pbtn.transform, 500, -50, 80, 80);

@@ -271,7 +271,7 @@ namespace Player.Scenes
             Transform r = states[5].transform;
             InputField search = Ui.Img("SearchField", r, 0, 650, 900, 100).gameObject.AddComponent<InputField>();
             Ui.Txt("Placeholder", search.transform, 0, 0, 900, 100, "", 44, "SEARCH");
-            search.onValueChanged.AddListener(fi.OnSearchTextChanged);
+            search.onValueChanged.AddPersistentListener(fi, "OnSearchTextChanged");
             Ui.Set(fi, "searchInputField", search);
             GameObject list = Ui.Img("FriendList", r, -450, 560, 900, 1000).gameObject;
             Ui.TopLeft(list);

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
+using System.Text.Json.Nodes;
 using Backend;
 using Xunit;
 
@@ -31,6 +32,16 @@ namespace Game.Tests
             if (toMenu) Session.WaitFor(() => Session.Screen().Contains("PlayButton"), 30);
             return Session;
         }
+
+        /// <summary>The server's record of the player the device with this token plays as.</summary>
+        public JsonNode ServerPlayer(string token)
+        {
+            JsonNode store = JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "backend", "store.json")));
+            int id = (int)store["Devices"].AsArray().First(d => (string)d["Token"] == token)["PlayerId"];
+            return store["Players"].AsArray().First(p => (int)p["Id"] == id);
+        }
+
+        public int Balance(string token) => (int)ServerPlayer(token)["Coins"];
 
         public void Dispose() { Session?.Dispose(); Server.Dispose(); }
     }
