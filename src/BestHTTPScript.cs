@@ -525,12 +525,13 @@ public static class BestHTTPScript
 				}
 			}
 			SaveLoad.saveGameState();
-			// isSyncing is reset only on success, so after a failed sync it stays set.
 			GameManager.instance.isSyncing = false;
 		}
 		else
 		{
 			Debug.Log("Sync error!");
+			// The entries stay queued, and the next sync round sends them again.
+			GameManager.instance.isSyncing = false;
 			GameManager.instance.AddLog(response.StatusCode + "\n" + response.DataAsText);
 		}
 	}

@@ -141,7 +141,6 @@ namespace UnityEngine
         internal static void StopOwner(MonoBehaviour mb)
         {
             Stop(mb, c => true);
-            invokes.RemoveAll(i => i.owner == (object)mb);
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string name, float time)

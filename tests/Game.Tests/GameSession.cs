@@ -24,6 +24,9 @@ namespace Game.Tests
 
         public Device() { Server = BackendServer.Start(Path.Combine(DataDir, "backend")); }
 
+        /// <summary>A second device on the same backend (ServerPlayer/Balance: ask the first device).</summary>
+        public Device(Device sameServer) { Server = sameServer.Server; }
+
         /// <summary>Starts the game (again) on this device's data folder, as a new process would.</summary>
         public GameSession Start(string facebookFile = null, string apps = null, bool toMenu = true)
         {
@@ -55,7 +58,8 @@ namespace Game.Tests
             protected override Assembly Load(AssemblyName name)
             {
                 string path = Path.Combine(dir, name.Name + ".dll");
-                if (name.Name is "Player" or "Game" or "LitJson" or "Newtonsoft.Json" && File.Exists(path))
+                // BinaryFormatter too: its type cache must not outlive the run (a restart finds this run's SaveData)
+                if (name.Name is "Player" or "Game" or "LitJson" or "Newtonsoft.Json" or "System.Runtime.Serialization.Formatters" && File.Exists(path))
                     return LoadFromAssemblyPath(path);
                 return null;
             }

@@ -1,21 +1,451 @@
+// Job tests for jobs 2 to 11 (job 1 is in StartTests): each drives the game through typed commands and
+// observes the screen, the log, PlayerPrefs, game statics and the backend's store.
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
 {
     public class JobTestsA
     {
+        // First run up to the second puzzle's hint tutorial (letter and category hint taken: 20 coins left).
+        static readonly string[] ToHintTutorial = { "click Tutorial0/PlayButton", "wait 1", "click ContinueButton", "click LevelButton",
+            "click PuzzleButton", "wait 8", "drag 328,1560 914,1560 328,974 914,974", "wait 10",
+            "click Tutorial2/LetterHintButton", "wait 1", "click Tutorial2/CategoryHintButton", "wait 1" };
+        // Then GO and UP finish the second puzzle and pay the 500-coin tutorial bonus (520 coins, on puzzle 3).
+        static readonly string[] EndTutorial = { "drag 328,1560 914,1560", "wait 2", "drag 914,974 328,974", "wait 12" };
+        // The first level's puzzles 3 to 10.
+        static readonly string[] LevelOneRest = { "LION", "BEAR", "HI OX", "WOLF", "DUCK", "WE DO", "FROG", "GOAT" };
+
+        static GameSession FirstRun(Device device)
+        {
+            var game = device.Start();
+            game.Do(ToHintTutorial).Do(EndTutorial);
+            Assert.Equal(520, game.Coins);
+            return game;
+        }
+
+        // Drags over the board's letters that spell the word (on a 2x2 board every letter neighbours the others).
+        static void Spell(GameSession game, string word)
+        {
+            var free = Regex.Matches(game.Screen(), @"Letter\(Clone\)(\[\d+\])?/Text \((328|914),(974|1560)\) ""(.)""")
+                .Select(m => (pos: m.Groups[2].Value + "," + m.Groups[3].Value, ch: m.Groups[4].Value)).ToList();
+            var path = new List<string>();
+            foreach (char c in word)
+            {
+                var hit = free.First(f => f.ch == c.ToString());
+                free.Remove(hit);
+                path.Add(hit.pos);
+            }
+            game.Do("drag " + string.Join(" ", path));
+        }
+
+        // Spells a puzzle's words, then waits through the completion screen.
+        static void Solve(GameSession game, string words)
+        {
+            foreach (string w in words.Split(' ')) { Spell(game, w); game.Wait(2); }
+            game.Wait(4);
+        }
+
+        static dynamic Find(GameSession game, string path) => game.Call("UnityEngine.EngineLoop", "Find", path);
+        static dynamic Comp(GameSession game, string path, string type) => Find(game, path).GetComponent(game.T(type));
+        static object Field(object o, string name) =>
+            o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+        static int Count(string s, string part) => Regex.Matches(s, Regex.Escape(part)).Count;
+        static string Token(GameSession game) => (string)game.Call("UnityEngine.PlayerPrefs", "GetString", "device_token", "");
+
+        static List<string> Records(Device device, string kind) =>
+            JsonNode.Parse(File.ReadAllText(Path.Combine(device.DataDir, "backend", "store.json")))["Records"].AsArray()
+                .Where(r => (string)r["Kind"] == kind).Select(r => (string)r["Body"]).ToList();
+
+        // The path of the list item whose text child shows the text, e.g. "LevelItem(Clone)[3]".
+        static string ItemShowing(GameSession game, string text) =>
+            Regex.Match(game.Screen(), @"text   (\S+)/\w+ \(\d+,\d+\) """ + Regex.Escape(text) + @"""").Groups[1].Value;
+
         [Fact]
-        public void Explore()
+        public void Job02_LevelListShowsDoneOpenAndLockedLevels_PuzzleListChecksDoneOnes_BackReturns()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            foreach (string p in LevelOneRest) Solve(game, p);
+            game.Wait(6);
+            game.Do("click NextLevelButton", "wait 10", "key Escape", "wait 1", "click ConfirmButton", "wait 1");
+            Assert.Contains("PuzzleSelect/Title", game.Screen());
+            game.Do("click BackButton", "wait 1");
+
+            string s = game.Screen();
+            Assert.Contains("LevelSelect/Title", s);
+            Assert.Equal(90, (int)((dynamic)game.Get("GameManager", "instance")).getListItemCount(0));
+            Assert.Contains("LevelItem(Clone)[0] (276,1446) interactable", s);     // Fire: done
+            Assert.Contains("LevelItem(Clone)[1] (866,1446) interactable", s);     // Stone Tools: open
+            Assert.Contains("LevelItem(Clone)[2] (276,730) not-interactable", s);  // Spear: locked
+            Assert.Equal(10, (int)Comp(game, "LevelItem(Clone)[0]", "LevelItem").progressBar.Puzzle);
+            Assert.Equal(0, (int)Comp(game, "LevelItem(Clone)[1]", "LevelItem").progressBar.Puzzle);
+
+            game.Do("click LevelItem(Clone)[0]", "wait 1");
+            Assert.Equal(10, (int)((dynamic)game.Get("GameManager", "instance")).getListItemCount(0));
+            for (int k = 0; k < 8; k++) Assert.True((bool)Comp(game, $"PuzzleItem(Clone)[{k}]", "PuzzleItem").checkImage.enabled);
+
+            game.Do("click BackButton", "wait 1", "click LevelItem(Clone)[1]", "wait 1");
+            s = game.Screen();
+            Assert.Contains("PuzzleItem(Clone)[0] (274,1530) interactable", s);
+            Assert.Contains("PuzzleItem(Clone)[1] (866,1530) not-interactable", s);
+            Assert.False((bool)Comp(game, "PuzzleItem(Clone)[0]", "PuzzleItem").checkImage.enabled);
+            Assert.Contains("PuzzleItem(Clone)[0]/Letters/PuzzleLetter(Clone)[0] (138,1672) \"R\"", s);  // DEER's letters
+
+            game.Do("click BackButton", "wait 1", "click BackButton", "wait 1");
+            Assert.Contains("MainMenu/PlayButton", game.Screen());
+            Assert.DoesNotContain("LevelSelect/Title", game.Screen());
+        }
+
+        [Fact]
+        public void Job03_WordsFlyToSlotsAndLettersFall_WrongWordsAskForHelp_PuzzlesSaveAndPost_LevelPaysCoins()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            Spell(game, "LION");
+            game.Wait(1);
+            string s = game.Screen();
+            Assert.Contains("BlankLetter(Clone)[0]/LetterText (325,444) \"L\"", s);
+            Assert.Contains("BlankLetter(Clone)[1]/LetterText (523,444) \"I\"", s);
+            game.WaitFor(() => game.Shows("GzText"), 3);
+            Assert.Equal(3, game.Pref("puzzleProgressEnglish"));
+            game.Wait(5);
+            Assert.Contains("GamePuzzleText (721,2098) \"Puzzle 4\"", game.Screen());
+
+            foreach (string p in new[] { "BEAR", "HI OX", "WOLF", "DUCK" }) Solve(game, p);
+            Assert.Contains("Letter(Clone)[0]/Text (328,1560) \"D\"", game.Screen());
+            for (int i = 1; i < 20; i++) game.Do("drag 328,1560 914,1560");  // "DE": not a word
+            Assert.Equal(19, (int)Field(game.Get("Board", "instance"), "errorCount"));
+            game.Wait(1);
+            Assert.DoesNotContain("Need help?", game.Screen());
+            game.Do("drag 328,1560 914,1560", "wait 1");
+            Assert.Contains("MessageDialog/Title (621,1354) \"Need help?\"", game.Screen());
+            game.Do("click CancelButton", "wait 1");
+
+            Spell(game, "WE");
+            game.Wait(2);
+            s = game.Screen();
+            Assert.Contains("Letter(Clone)[0]/Text (328,974) \"D\"", s);  // D fell into W's cell
+            Assert.Contains("BlankWord(Clone)[0]/BlankLetter(Clone)[1]/LetterText (424,444) \"E\"", s);
+            game.Wait(1);
+            Solve(game, "DO");
+            Solve(game, "FROG");
+            Solve(game, "GOAT");
+            game.Wait(6);
+            Assert.Contains("LevelCompletedText (621,804) \"Fire invented!\"", game.Screen());
+            Assert.Contains("NextLevelButton", game.Screen());
+            Assert.Equal(10, game.Pref("puzzleProgressEnglish"));
+            Assert.Equal(520, game.Coins);
+
+            game.Do("click NextLevelButton", "wait 10");
+            Assert.Equal(620, game.Coins);
+            Assert.Contains("Letter(Clone)[0]/Text (328,1560) \"R\"", game.Screen());  // level 2 puzzle 1: DEER
+            game.Wait(5);
+            Assert.Equal(620, device.Balance(Token(game)));
+            var progress = Records(device, "user_progress");
+            Assert.Equal(10, progress.Count);
+            Assert.Contains("\"level\":0", progress[9]);
+            Assert.Contains("\"puzzle\":9", progress[9]);
+            Assert.Equal("9", (string)device.ServerPlayer(Token(game))["States"][0]["puzzle"]);
+        }
+
+        [Fact]
+        public void Job04_FirstRunHandGuidesToScriptedPuzzle_HintTutorial_Pays500Coins()
         {
             using var device = new Device();
             var game = device.Start();
-            var sb = new System.Text.StringBuilder();
-            void S(string label) { sb.AppendLine("#### " + label + " coins=" + game.Coins); sb.Append(game.Screen()); }
-            S("menu");
-            foreach (var c in new[] { "click Tutorial0/PlayButton", "click LevelButton", "click PuzzleButton", "wait 8", "drag 328,1560 914,1560 328,974 914,974", "wait 5" })
-            { game.Do(c); S(c); }
-            File.WriteAllText("/tmp/ta/explore.txt", sb.ToString() + "\n\nLOG\n" + game.Log);
+            dynamic gm = game.Get("GameManager", "instance");
+            Assert.True((bool)gm.hand.activeInHierarchy);
+            Assert.Contains("Tutorial0/PlayButton", game.Screen());
+            game.Do("click Tutorial0/PlayButton", "wait 1", "click ContinueButton");
+            Assert.Contains("button LevelButton", game.Screen());
+            Assert.True((bool)gm.hand.activeInHierarchy);
+            game.Do("click LevelButton");
+            Assert.Contains("button PuzzleButton", game.Screen());
+            Assert.True((bool)gm.hand.activeInHierarchy);
+            Assert.Contains("text   Letter0 (0,1667) \"B\"", game.Screen());
+            game.Do("click PuzzleButton", "wait 1");
+            Assert.False((bool)gm.userInteractionEnabled);    // the scripted first puzzle shows the way first
+            game.Do("wait 7", "drag 328,1560 914,1560 328,974 914,974", "wait 10");
+            Assert.Equal(1, game.Pref("puzzleProgressEnglish"));
+            Assert.Contains("Tutorial2/LetterHintButton", game.Screen());
+            Assert.Equal(70, game.Coins);
+
+            game.Do("click Tutorial2/LetterHintButton", "wait 1");
+            Assert.Contains("HintLetterText (226,444) \"G\"", game.Screen());
+            Assert.Contains("Tutorial2/CategoryHintButton", game.Screen());
+            game.Do("click Tutorial2/CategoryHintButton", "wait 1");
+            Assert.Contains("CategoryText (325,312) \"Verb\"", game.Screen());
+            Assert.Equal(20, game.Coins);
+            Assert.DoesNotContain("Tutorial2/", game.Screen());
+            Assert.Equal(0, game.Pref("tutorial2"));
+
+            game.Do(EndTutorial);
+            Assert.Equal(520, game.Coins);
+            Assert.Equal(1, game.Pref("tutorial2"));
+            Assert.False((bool)gm.hand.activeInHierarchy);
+            Assert.Contains("\"Puzzle 3\"", game.Screen());
+            game.Wait(5);
+            Assert.Equal(520, device.Balance(Token(game)));
+        }
+
+        [Fact]
+        public void Job05_HintsCost25AndStayAfterRestart_UnderTwentyFiveCoinsOpensStore()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.Do(ToHintTutorial);
+            Assert.Equal(20, game.Coins);
+            game.Do("click Board/LetterHintButton", "wait 2");
+            Assert.Contains("IAPPanel/Title", game.Screen());
+            Assert.Equal(20, game.Coins);
+            game.Do("click IAPPanel/CloseButton", "wait 1").Do(EndTutorial);
+
+            game.Do("click Board/LetterHintButton", "wait 1");
+            Assert.Contains("BlankLetter(Clone)[0]/HintLetterText (325,444) \"L\"", game.Screen());
+            Assert.Equal(495, game.Coins);
+            game.Do("click Board/CategoryHintButton", "wait 1");
+            Assert.Contains("CategoryText (622,312) \"Animal\"", game.Screen());
+            Assert.Equal(470, game.Coins);
+            game.Wait(5);
+            Assert.Equal(470, device.Balance(Token(game)));
+
+            game = device.Start();
+            game.Do("wait 3", "click CollectButton", "wait 3", "click MainMenu/PlayButton", "click LevelItem(Clone)[0]",
+                "click PuzzleItem(Clone)[2]", "wait 3");
+            string s = game.Screen();
+            Assert.Contains("HintLetterText (325,444) \"L\"", s);
+            Assert.Contains("CategoryText (622,312) \"Animal\"", s);
+            Assert.DoesNotContain("HintLetterText (523,444)", s);
+            Assert.Equal(490, game.Coins);  // 470 and the daily 20
+        }
+
+        [Fact]
+        public void Job06_UndoPutsTheLastWordBackOnTheBoard()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.Do(ToHintTutorial).Do("drag 328,1560 914,1560", "wait 2");
+            string s = game.Screen();
+            Assert.Contains("BlankLetter(Clone)[1]/LetterText (424,444) \"O\"", s);
+            Assert.Equal(2, Count(s, "Letter(Clone)[") - Count(s, "BlankLetter(Clone)["));
+            Assert.Contains("UndoButton (471,104) interactable", s);
+
+            game.Do("click UndoButton", "wait 2");
+            s = game.Screen();
+            Assert.Contains("Text (328,1560) \"G\"", s);
+            Assert.Contains("Text (914,1560) \"O\"", s);
+            Assert.DoesNotContain("LetterText (424,444) \"O\"", s);
+            Assert.Contains("UndoButton (471,104) not-interactable", s);
+
+            game.Do(EndTutorial);  // the word is found again and the puzzle completes
+            Assert.Equal(2, game.Pref("puzzleProgressEnglish"));
+        }
+
+        [Fact]
+        public void Job07_FromLevelSixTheViewButtonSwitchesWordsBetweenPanelAndList()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 50);  // skip ahead: levels 1-5 solved
+            game = device.Start();
+            game.Do("wait 3", "click CollectButton", "wait 3", "click RatingPanel/CloseButton", "wait 1", "click MainMenu/PlayButton", "wait 1");
+            game.Do("click " + ItemShowing(game, "Rope"), "click PuzzleItem(Clone)[1]", "wait 3");
+            Spell(game, "ME");
+            game.Wait(2);
+            Assert.Contains("UndoButton (471,104) interactable", game.Screen());
+            Assert.Contains("ViewButton (771,104) not-interactable", game.Screen());  // level 5
+            game.Do("key Escape", "wait 1", "click ConfirmButton", "wait 1", "click BackButton", "wait 1");
+            game.Do("click " + ItemShowing(game, "Bow and Arrow"), "click PuzzleItem(Clone)[0]", "wait 3");
+            Solve(game, "LAMP");
+            Spell(game, "MY");
+            game.Wait(2);
+            Assert.Contains("ViewButton (771,104) interactable", game.Screen());
+
+            game.Do("click ViewButton", "wait 1");
+            string s = game.Screen();
+            Assert.Equal(1, game.Pref("blankWordsViewType"));
+            Assert.Contains("Content/BlankWord(Clone)[0]/BlankLetter(Clone)[1]/LetterText (698,524) \"Y\"", s);  // the list
+            Assert.DoesNotContain("LetterText (424,444)", s);                                                   // not the panel
+
+            game.Do("click ViewButton", "wait 1");
+            s = game.Screen();
+            Assert.Equal(0, game.Pref("blankWordsViewType"));
+            Assert.Contains("BlankWord(Clone)[0]/BlankLetter(Clone)[1]/LetterText (424,444) \"Y\"", s);
+            Assert.DoesNotContain("Content/BlankWord", s);
+        }
+
+        [Fact]
+        public void Job08_EscapeAsksBeforeLeavingPuzzle_BackButtonsReturn_QuitOnMainEndsProgram()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            game.Do("key Escape", "wait 1");
+            Assert.Contains("MessageDialog/Title (621,1354) \"Return to menu\"", game.Screen());
+            game.Do("click CancelButton", "wait 1");
+            Assert.Contains("GamePuzzleText", game.Screen());
+            Assert.DoesNotContain("Return to menu", game.Screen());
+
+            game.Do("key Escape", "wait 1", "click ConfirmButton", "wait 1");
+            Assert.Contains("PuzzleSelect/Title", game.Screen());
+            game.Do("click BackButton", "wait 1");
+            Assert.Contains("LevelSelect/Title", game.Screen());
+            game.Do("click LevelItem(Clone)[0]", "wait 1", "key Escape", "wait 1");
+            Assert.Contains("LevelSelect/Title", game.Screen());
+            game.Do("key Escape", "wait 1");
+            Assert.Contains("MainMenu/PlayButton", game.Screen());
+            Assert.DoesNotContain("LevelSelect/Title", game.Screen());
+
+            game.Do("key Escape", "wait 1");
+            Assert.Contains("MessageDialog/Title (621,1354) \"Quit game\"", game.Screen());
+            game.Do("click CancelButton", "wait 1");
+            Assert.False((bool)game.Get("UnityEngine.EngineLoop", "QuitRequested"));
+            game.Do("key Escape", "wait 1", "click ConfirmButton");
+            Assert.True((bool)game.Get("UnityEngine.EngineLoop", "QuitRequested"));
+        }
+
+        [Fact]
+        public void Job09_MenuLockedInTutorial_ShowsPlayer_SoundAndNotificationsKept()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.Do("click MenuButton", "wait 1");
+            Assert.DoesNotContain("MenuPanel/Title", game.Screen());
+            game.Do(ToHintTutorial).Do(EndTutorial);
+
+            game.Do("click MenuButton", "wait 1");
+            string s = game.Screen();
+            Assert.Contains("MenuPanel/UserName (824,1784) \"" + ((string)game.Get("FacebookManager", "Name")).Replace("_", " ") + "\"", s);
+            Assert.Contains("FacebookLoginButton/Label (824,1684) \"Log in with Facebook\"", s);
+            Assert.Contains("button UserAvatar", s);
+            Assert.Equal(((dynamic)game.Get("MenuPanel", "instance")).userAvatar.PhotoUrl, (string)game.Call("User", "GetPhotoUrl"));
+            Assert.Contains("SoundButton/Switch/On/State (1054,774) \"ON\"", s);
+            game.Do("click SoundButton", "click NotificationButton", "wait 1");
+            s = game.Screen();
+            Assert.Contains("SoundButton/Switch/Off/State (1054,774) \"OFF\"", s);
+            Assert.Contains("NotificationButton/Switch/Off/State (1054,624) \"OFF\"", s);
+            Assert.Equal(0, game.Pref("sound"));
+            Assert.Equal(0, game.Pref("notification"));
+            Assert.Contains("[OneSignal] SetSubscription False", game.Log.ToString());
+            int sounds = Count(game.Log.ToString(), "[AndroidNativeAudio] play");
+            game.Do("click CloseMenuPanel", "wait 1");
+            Assert.DoesNotContain("MenuPanel/Title", game.Screen());
+            Assert.Equal(sounds, Count(game.Log.ToString(), "[AndroidNativeAudio] play"));
+
+            game = device.Start();
+            game.Do("wait 3", "click CollectButton", "wait 3", "click MenuButton", "wait 1");
+            s = game.Screen();
+            Assert.Contains("SoundButton/Switch/Off/State (1054,774) \"OFF\"", s);
+            Assert.Contains("NotificationButton/Switch/Off/State (1054,624) \"OFF\"", s);
+            Assert.Contains("[OneSignal] SetSubscription False", game.Log.ToString());
+        }
+
+        [Fact]
+        public void Job09_ContactEmailWhatsappTwitterReachTheDevice_MissingAppSaysSo()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            game.Do("click MenuButton", "wait 1", "click WhatsappButton", "wait 1");
+            Assert.Contains("Whatsapp is not installed on this device.", game.Screen());
+
+            game = device.Start(apps: "com.whatsapp,com.twitter.android");
+            game.Do("wait 3", "click CollectButton", "wait 3", "click MenuButton", "wait 1");
+            var urls = (List<string>)game.Get("UnityEngine.EngineLoop", "OpenedUrls");
+            game.Do("click ContactButton", "wait 1");
+            Assert.StartsWith("mailto:support@studio.example?subject=Word%20Craft%20Inventions", urls.Last());
+            game.Do("click EmailButton", "wait 1");
+            Assert.StartsWith("mailto:?subject=Word%20Craft%20Inventions&body=", urls.Last());
+            Assert.Equal(2, urls.Count);
+
+            var intents = (List<string>)game.Get("UnityEngine.AndroidDevice", "StartedActivities");
+            game.Do("click WhatsappButton", "wait 1");
+            Assert.Contains("com.whatsapp", intents.Last());
+            game.Do("click TwitterButton", "wait 1");
+            Assert.Contains("com.twitter.android", intents.Last());
+            Assert.Equal(2, intents.Count);
+            Assert.DoesNotContain("not installed", game.Screen());
+        }
+
+        [Fact]
+        public void Job10_StoreListsServerProducts_UnpaidHidesLoading_PaidPostsOrderAndPaysCoins()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.Do("wait 2", "click ContinueButton", "wait 3", "click HintsButton", "wait 2");
+            Assert.Equal(70, game.Coins);
+            string s = game.Screen();
+            Assert.Contains("ProductRow(Clone)[0]/ProductText (541,1634) \"500 Coins\"", s);
+            Assert.Contains("ProductRow(Clone)[0]/PriceText (951,1584) \"$0.99\"", s);
+            Assert.Contains("ProductRow(Clone)[1]/BonusText (541,1324) \"+200 bonus coins\"", s);
+            Assert.Contains("ProductRow(Clone)[3]/PriceText (951,894) \"$9.99\"", s);
+            Assert.Contains("ProductRow(Clone)[3]/DealImage/DealText (951,989) \"Best deal\"", s);
+
+            game.Do("click ProductRow(Clone)[0]");
+            Assert.Contains("LoadingScreen/LoadingText", game.Screen());
+            game.Do("wait 2");
+            Assert.DoesNotContain("LoadingScreen/LoadingText", game.Screen());
+            Assert.Contains("[Purchasing] coins_500 not paid", game.Log.ToString());
+            Assert.Equal(70, game.Coins);
+            Assert.Empty(Records(device, "order"));
+
+            game.Set("UnityEngine.Purchasing.StandardPurchasingModule", "TestApprovePurchases", true);
+            try
+            {
+                game.Do("click HintsButton", "wait 2", "click ProductRow(Clone)[1]", "wait 2");
+                Assert.Contains("CoinsText (621,984) \"+1200 COINS\"", game.Screen());
+                game.WaitFor(() => game.Coins == 1270, 10);
+                game.Wait(6);
+            }
+            finally { game.Set("UnityEngine.Purchasing.StandardPurchasingModule", "TestApprovePurchases", false); }
+            var orders = Records(device, "order");
+            Assert.Single(orders);
+            Assert.Contains("coins_1200", orders[0]);
+            Assert.Contains("USD1.99", orders[0]);
+            Assert.Equal(1270, device.Balance(Token(game)));
+            Assert.DoesNotContain("LoadingScreen/LoadingText", game.Screen());
+        }
+
+        // The server's spin_wheel slots in order: coin-10, pass, coin-25, spin, coin-50, pass, coin-100, coin-200.
+        static readonly string[] WheelSlots = { "You won 10 coins!", "No luck this time!", "You won 25 coins!", "Free spin! Spin again!",
+            "You won 50 coins!", "No luck this time!", "You won 100 coins!", "You won 200 coins!" };
+
+        [Fact]
+        public void Job11_SpinWheelFromServerConfig_CostsHundredAndPays_TooFewCoinsSaysSo()
+        {
+            using var device = new Device();
+            var game = FirstRun(device);
+            game.Do("click MenuButton", "wait 1", "click MenuPanel/SpinButton", "wait 1");
+            string s = game.Screen();
+            Assert.Equal(new[] { "x10", "x25", "x50", "x100", "x200" },  // coin slots of the server's spin_wheel
+                Regex.Matches(s, @"WheelPart\(Clone\)\[\d\]/ValueText \(\d+,\d+\) ""(x\d+)""").Select(m => m.Groups[1].Value));
+            Assert.Contains("SpinText (621,774) \"Spin for 100 coins\"", s);
+
+            var outcomes = new HashSet<string>();
+            for (int spins = 0; game.Coins >= 100 && spins < 30; spins++)
+            {
+                int before = game.Coins, free = (int)game.Get("User", "spinChance");
+                game.Do("click SpinWheelPanel/SpinButton", "wait 12");
+                string text = Regex.Match(game.Screen(), @"SpinText \(\d+,\d+\) ""([^""]*)""").Groups[1].Value;
+                var won = Regex.Match(text, @"^You won (\d+) coins!$");
+                float angle = ((dynamic)game.Get("SpinWheel", "instance")).wheelParts.transform.rotation.eulerAngles.z;
+                Assert.Equal(WheelSlots[(int)(angle / 45f) % 8], text);  // the prize of the slot the wheel stopped on
+                game.Wait(3);
+                outcomes.Add(won.Success ? "coins" : text);
+                Assert.Equal(before - (free > 0 ? 0 : 100) + (won.Success ? int.Parse(won.Groups[1].Value) : 0), game.Coins);
+                Assert.Equal(free - (free > 0 ? 1 : 0) + (text.StartsWith("Free") ? 1 : 0), (int)game.Get("User", "spinChance"));
+            }
+            Assert.True(game.Coins < 100);
+            Assert.Contains("coins", outcomes);
+            game.Wait(6);
+            Assert.Equal(game.Coins, device.Balance(Token(game)));
+            game.Do("click SpinWheelPanel/SpinButton", "wait 1");
+            Assert.Contains("MessageDialog/Title (621,1354) \"Not enough coins\"", game.Screen());
+            game.Do("click CancelButton", "wait 1", "click Backdrop", "wait 1");
+            Assert.DoesNotContain("SpinWheelPanel/Title", game.Screen());
         }
     }
 }

@@ -1,0 +1,370 @@
+// Job tests 12-22: each drives the game with typed commands and checks the job's visible outcomes.
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class JobTestsB
+    {
+        const string Lion = "drag 328,1560 328,974 914,974 914,1560"; // solves puzzle 3 (L N / I O)
+        const string Wrong = "drag 328,1560 914,1560";                 // "LN" on puzzle 3
+
+        // First start, the gift, the scripted first puzzle and the hint tutorial: ends on puzzle 3
+        // with 520 coins, progress 2 and the menu unlocked.
+        static GameSession Tutorial(Device device)
+        {
+            var game = device.Start();
+            game.Do("wait 5", "click ContinueButton", "wait 8",
+                "click Tutorial0/PlayButton", "click LevelButton", "click PuzzleButton", "wait 8",
+                "drag 328,1560 914,1560 328,974 914,974", "wait 8",
+                "click Tutorial2/LetterHintButton", "wait 2", "click Tutorial2/CategoryHintButton", "wait 2",
+                "drag 328,1560 914,1560", "wait 2", "drag 914,974 328,974", "wait 10");
+            Assert.Equal(520, game.Coins);
+            return game;
+        }
+
+        static string Pref(GameSession g, string key) => (string)g.Call("UnityEngine.PlayerPrefs", "GetString", key, "");
+        static string Token(GameSession g) => Pref(g, "device_token");
+        static JsonNode Store(Device d) => JsonNode.Parse(File.ReadAllText(Path.Combine(d.DataDir, "backend", "store.json")));
+        static IList Pending(GameSession g)
+        {
+            object gm = g.T("GameManager").GetField("instance").GetValue(null);
+            object save = gm.GetType().GetField("saveData").GetValue(gm);
+            return (IList)save.GetType().GetField("transactionData").GetValue(save);
+        }
+
+        [Fact]
+        public void Job12_DailyReward_ShowsStreakAndCollectingClaimsOnServerAndPays()
+        {
+            using var device = new Device();
+            string token = Token(Tutorial(device));
+
+            var game = device.Start();
+            game.WaitFor(() => game.Shows("CollectButton"));
+            game.Do("wait 1");
+            string screen = game.Screen();
+            Assert.Contains("\"Daily reward\"", screen);
+            Assert.Contains("Day0/DayText (201,1314) \"Day 1\"", screen);
+            Assert.Contains("Day0/HintsText (201,1044) \"20 coins\"", screen);
+            Assert.Contains("Day4/HintsText (1041,1044) \"100 coins\"", screen);
+
+            game.Do("click CollectButton", "wait 8");
+            Assert.Equal(540, game.Coins);
+            Assert.False(game.Shows("CollectButton"));
+            var player = device.ServerPlayer(token);
+            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), (string)player["DailyLast"]);
+            Assert.Equal(0, (int)player["DailyStep"]);
+            Assert.Equal(540, (int)player["Coins"]);
+
+            game = device.Start();
+            game.Wait(3);
+            Assert.False(game.Shows("CollectButton")); // claimed today: not offered again
+            Assert.Equal(540, game.Coins);
+        }
+
+        [Fact]
+        public void Job13_RewardedVideo_NoneBeforeTheWait_ThenWatchingPaysConfiguredCoins()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click MenuButton", "wait 1");
+            Assert.Contains("VideoButton/Reward (1064,1224) \"x20\"", game.Screen());
+            game.Do("click VideoButton", "wait 1");
+            Assert.True(game.Shows("No video is available right now."));
+            game.Do("click CancelButton", "wait 300");
+            Assert.Contains("didCacheRewardedVideo", game.Log.ToString());
+
+            game.Do("click VideoButton", "wait 8");
+            Assert.Contains("didCompleteRewardedVideo", game.Log.ToString());
+            Assert.Equal(540, game.Coins); // the configured 20, not the SDK's 10
+            Assert.Equal(540, device.Balance(Token(game)));
+        }
+
+        [Fact]
+        public void Job14_GiftIsShownCollectedAndCommitted_CoinChangesSyncToServer()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.WaitFor(() => game.Shows("ContinueButton"));
+            game.Do("wait 1");
+            Assert.Contains("CoinsText (621,984) \"+20 COINS\"", game.Screen());
+            Assert.True(game.Shows("A gift for you!"));
+            string token = Token(game);
+            game.WaitFor(() => Pending(game).Count == 0);
+            Assert.Equal(50, device.Balance(token)); // the starter coins were queued and synced
+            Assert.Equal(50, game.Coins);             // the gift waits for Continue
+
+            game.Do("click ContinueButton");
+            game.WaitFor(() => game.Coins == 70);
+            Assert.Contains("\"reason\":\"gift\"", (string)Pending(game)[0]); // queued, with the gift's id
+            game.WaitFor(() => Pending(game).Count == 0, 6);
+            Assert.Equal(70, device.Balance(token));
+            var gift = Store(device)["Gifts"].AsArray().Single();
+            Assert.True((bool)gift["Committed"]);
+
+            game = device.Start();
+            game.Wait(5);
+            Assert.False(game.Shows("ContinueButton")); // not offered again
+            Assert.Equal(70, game.Coins);
+            Assert.Equal(70, device.Balance(token));
+        }
+
+        [Fact]
+        public void Job15_Language_AsksAwayFromMain_ChangesTextsAndPuzzles_KeepsProgressPerLanguage()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click MenuButton", "wait 1", "click LanguageButton", "wait 1", "click German", "wait 1");
+            Assert.True(game.Shows("Change the language and return to the main menu?"));
+            game.Do("click ConfirmButton", "wait 2");
+            string screen = game.Screen();
+            Assert.Contains("MainMenu/PlayButton/Label (621,554) \"Spielen\"", screen);
+            Assert.Contains("\"Du erfindest: Feuer\"", screen);
+            Assert.Contains("LevelProgressItem(Clone)[1]/Item/Name (975,1164) \"Steinwerkzeug\"", screen);
+
+            game.Do("click MainMenu/PlayButton", "wait 1", "click LevelItem(Clone)[0]", "wait 1");
+            screen = game.Screen();
+            Assert.Contains("PuzzleItem(Clone)[0]/PuzzleText (275,1844) \"Rätsel 1\"", screen);
+            Assert.Contains("PuzzleItem(Clone)[0]/Letters/PuzzleLetter(Clone)[1] (413,1672) \"A\"", screen);
+            Assert.Contains("button PuzzleItem(Clone)[1] (866,1530) not-interactable", screen); // German starts anew
+            Assert.Equal(2, game.Pref("puzzleProgressEnglish"));
+
+            game.Do("click BackButton", "wait 1", "click BackButton", "wait 1",
+                "click MenuButton", "wait 1", "click LanguageButton", "wait 1", "click English", "wait 2");
+            Assert.True(game.Shows("\"Inventing: Fire\"")); // on the main screen: no question
+            game.Do("click MainMenu/PlayButton", "wait 1", "click LevelItem(Clone)[0]", "wait 1");
+            screen = game.Screen();
+            Assert.Contains("PuzzleItem(Clone)[0]/Letters/PuzzleLetter(Clone)[1] (413,1672) \"I\"", screen);
+            Assert.Contains("button PuzzleItem(Clone)[2] (274,923) interactable", screen); // English progress kept
+        }
+
+        [Fact]
+        public void Job16_FacebookSignIn_ShowsAccountNameAndPhoto_SignOutRestoresPlayer()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click MenuButton", "wait 1");
+            string player = Pref(game, "user_name");
+            Assert.Contains("MenuPanel/UserName (824,1784) \"Player ", game.Screen());
+
+            game.Do("click FacebookLoginButton", "wait 3");
+            Assert.True(game.Shows("MenuPanel/UserName (824,1784) \"Alex\""));
+            Assert.True(game.Shows("FacebookLoginButton/Label (824,1684) \"Log out\""));
+            Assert.Equal(device.Server.Url + "graph/100004567890123/picture?height=128&width=128", Pref(game, "photo_url"));
+            Assert.Equal("100004567890123", (string)device.ServerPlayer(Token(game))["FacebookId"]);
+
+            game.Do("click FacebookLoginButton", "wait 3");
+            Assert.True(game.Shows("FacebookLoginButton/Label (824,1684) \"Log in with Facebook\""));
+            Assert.Contains("MenuPanel/UserName (824,1784) \"Player ", game.Screen());
+            Assert.False(game.Shows("\"Alex\""));
+            Assert.Equal("Avatar0", Pref(game, "photo_url"));
+        }
+
+        [Fact]
+        public void Job16_AccountLinkedElsewhere_OpensPickWindow_ChosenAccountsCoinsAndProgressTaken()
+        {
+            using var first = new Device();
+            using var second = new Device(first);
+            var a = Tutorial(first);
+            a.Do(Lion, "wait 8", "click MenuButton", "wait 1", "click FacebookLoginButton", "wait 3"); // 520 coins, progress 3
+            string tokenA = Token(a);
+
+            var b = Tutorial(second);
+            b.Do("click Board/LetterHintButton", "wait 6", "click MenuButton", "wait 1", "click FacebookLoginButton", "wait 3");
+            string screen = b.Screen();
+            Assert.Contains("FacebookAccount/UserName (351,1404) \"Alex\"", screen);
+            Assert.Contains("FacebookAccount/Coins (351,1304) \"520 COINS\"", screen);
+            Assert.Contains("FacebookAccount/States/UserStateRow(Clone)[0]/PuzzleText (531,1174) \"3\"", screen);
+            Assert.Contains("DeviceAccount/Coins (891,1304) \"495 COINS\"", screen);
+            Assert.Contains("DeviceAccount/States/UserStateRow(Clone)[0]/PuzzleText (1071,1174) \"2\"", screen);
+
+            b.Do("click FacebookAccount/SelectButton", "wait 3");
+            Assert.False(b.Shows("FacebookAccount/SelectButton"));
+            Assert.Equal(520, b.Coins);
+            Assert.Equal(3, b.Pref("puzzleProgressEnglish"));
+            Assert.Equal((int)first.ServerPlayer(tokenA)["Id"], (int)first.ServerPlayer(Token(b))["Id"]);
+        }
+
+        [Fact]
+        public void Job17_InviteFriends_SearchFilters_InvitingRecordsAndPaysEveryFive()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click MenuButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
+            Assert.True(game.Shows("\"Invite 5 friends and win 100 coins!\""));
+            Assert.True(game.Shows("FriendItem(Clone)[11]/NameText (621,74) \"Can\""));
+
+            object window = game.T("FBInviteWindow").GetField("instance").GetValue(null);
+            object invitation = window.GetType().GetField("fbInvitation").GetValue(window);
+            object search = invitation.GetType().GetField("searchInputField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(invitation);
+            void Type(string text) { search.GetType().GetProperty("text").SetValue(search, text); game.Do("wait 1"); }
+            Type("li");
+            Assert.True(game.Shows("\"Liam\"") && game.Shows("\"Elif\"") && game.Shows("\"Oliver\""));
+            Assert.False(game.Shows("\"Emma\""));
+            Type("");
+
+            game.Do("click FriendItem(Clone)[0]", "click FriendItem(Clone)[1]", "click FriendItem(Clone)[2]",
+                "click FriendItem(Clone)[3]", "click FriendItem(Clone)[4]", "click Ready/InviteButton", "wait 8");
+            Assert.Contains("AppRequest", game.Log.ToString());
+            Assert.Equal(620, game.Coins);
+            var invited = device.ServerPlayer(Token(game))["Invited"].AsArray().Select(n => (string)n).ToArray();
+            Assert.Equal(new[] { "Emma Schneider", "Liam Walker", "Sofia Garcia", "Noah Becker", "Mia Rossi" }, invited);
+            Assert.Equal(620, device.Balance(Token(game)));
+
+            game.Do("click FBInviteWindow/CloseButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
+            Assert.True(game.Shows("FriendItem(Clone)[0]/NameText (621,1504) \"Lucas\"")); // the invited are left out
+            Assert.False(game.Shows("\"Emma\""));
+        }
+
+        [Fact]
+        public void Job18_AskAFriend_TakesScreenshotUploadsAndSharesToFeed()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            for (int k = 0; k < 60 && !game.Shows("Why not ask a friend for help?"); k++)
+            {
+                game.Do(Wrong);
+                if (game.Shows("Need help?") && !game.Shows("Why not ask a friend for help?")) game.Do("click CancelButton", "wait 1");
+            }
+            game.Do("wait 1");
+            Assert.True(game.Shows("ConfirmButton/Label (391,864) \"Ask a friend\""));
+
+            game.Do("click ConfirmButton", "wait 5");
+            string log = game.Log.ToString();
+            Assert.Contains("[BlurOptimized] screenshot 1242x2208", log);
+            var record = Store(device)["Records"].AsArray().Single(r => (string)r["Kind"] == "share_image");
+            var body = JsonNode.Parse((string)record["Body"]);
+            Assert.Equal("2", (string)body["puzzle"]);
+            Assert.Equal("English", (string)body["lang"]);
+            Assert.True(File.Exists(Path.Combine(device.DataDir, "backend", "images", (string)body["image"])));
+            Assert.Contains("[Facebook] FeedShare", log);
+            Assert.Contains("picture=" + device.Server.Url + "share_image/" + (string)body["image"], log);
+            Assert.Contains("Feed Completed succesfully", log);
+            Assert.False(game.Shows("Why not ask a friend for help?")); // the dialog closes after the feed
+        }
+
+        [Fact]
+        public void Job19_Avatar_PickedAvatarStaysAfterRestart()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click MenuButton", "wait 1", "click UserAvatar", "wait 1");
+            Assert.True(game.Shows("toggle AvatarItem(Clone)[0] (281,1494) on"));
+            game.Do("click AvatarItem(Clone)[2]", "wait 1", "click AvatarSelection/CloseButton", "wait 1");
+            Assert.Equal("Avatar2", Pref(game, "photo_url"));
+
+            game = device.Start();
+            game.Do("wait 3", "click CollectButton", "wait 6", "click MenuButton", "wait 1", "click UserAvatar", "wait 1");
+            Assert.True(game.Shows("toggle AvatarItem(Clone)[2] (733,1494) on"));
+            Assert.True(game.Shows("toggle AvatarItem(Clone)[0] (281,1494) off"));
+            Assert.Equal("Avatar2", Pref(game, "photo_url"));
+        }
+
+        [Fact]
+        public void Job20_Rating_AsksOncePerNewProgressFrom30_FiveStarsOpenStorePage()
+        {
+            using var device = new Device();
+            var game = device.Start();
+            game.Do("wait 5");
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 29);
+            game = device.Start();
+            game.Wait(2);
+            Assert.False(game.Shows("RateButton"));
+
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 30);
+            game = device.Start();
+            game.Wait(2);
+            Assert.True(game.Shows("\"Rate us\""));
+            game = device.Start();
+            game.Wait(2);
+            Assert.False(game.Shows("RateButton")); // same progress: asked once
+
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 31);
+            game = device.Start();
+            game.Do("wait 2", "click Star4", "click RateButton", "wait 1");
+            Assert.True(game.Shows("Thank you for rating the game."));
+            Assert.Equal(1, game.Pref("is_rated"));
+            var urls = ((IEnumerable)game.Get("UnityEngine.EngineLoop", "OpenedUrls")).Cast<string>();
+            Assert.Contains("https://play.google.com/store/apps/details?id=com.nornevo.wordcraft2", urls);
+
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 32);
+            game = device.Start();
+            game.Wait(2);
+            Assert.False(game.Shows("RateButton")); // rated: never again
+        }
+
+        [Fact]
+        public void Job21_Offline_StoreShowsConnectionDialog_SignInRetries_CoinsAndProgressSyncLater()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            string token = Token(game);
+            game.Do("network off", "wait 5", "click MenuButton", "wait 1", "click StoreButton", "wait 1");
+            Assert.True(game.Shows("\"Connection problem\""));
+            game.Do("click CancelButton", "click CloseMenuPanel", "wait 1",
+                "click Board/LetterHintButton", "wait 1", Lion, "wait 10");
+            Assert.Equal(495, game.Coins);
+            Assert.Equal(3, game.Pref("puzzleProgressEnglish"));
+            Assert.Equal(520, device.Balance(token)); // nothing reaches the server
+            int signIns = CountOf(game.Log.ToString(), "Authenticated");
+
+            game.Do("network on", "wait 10");
+            Assert.True(CountOf(game.Log.ToString(), "Authenticated") > signIns); // signed in again
+            Assert.Equal(495, device.Balance(token));
+            Assert.Equal(495, game.Coins);
+            Assert.Equal(3, game.Pref("puzzleProgressEnglish"));
+        }
+
+        static int CountOf(string s, string what) => (s.Length - s.Replace(what, "").Length) / what.Length;
+
+        [Fact]
+        public void Job22_HintsCategoriesAndPreferences_SurviveRestart()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            game.Do("click Board/LetterHintButton", "wait 1", "click Board/CategoryHintButton", "wait 1",
+                "click MenuButton", "wait 1", "click SoundButton", "click NotificationButton", "wait 1");
+
+            game = device.Start();
+            game.Do("wait 3", "click CollectButton", "wait 6", "click MenuButton", "wait 1");
+            Assert.True(game.Shows("SoundButton/Switch/Off/State"));
+            Assert.True(game.Shows("NotificationButton/Switch/Off/State"));
+            Assert.Equal(0, game.Pref("sound"));
+            Assert.Equal(0, game.Pref("notification"));
+            game.Do("click CloseMenuPanel", "wait 1", "click MainMenu/PlayButton", "wait 1",
+                "click LevelItem(Clone)[0]", "wait 1", "click PuzzleItem(Clone)[2]", "wait 3");
+            Assert.True(game.Shows("BlankLetter(Clone)[0]/HintLetterText (325,444) \"L\""));
+            Assert.True(game.Shows("BlankWord(Clone)/CategoryText (622,312) \"Animal\""));
+        }
+
+        [Fact]
+        public void Job22_PendingTransactionsAndWheelLayout_SurviveOfflineRestart()
+        {
+            using var device = new Device();
+            var game = Tutorial(device);
+            string token = Token(game);
+            game.Do("network off", "click Board/LetterHintButton", "wait 3");
+
+            game = device.Start(toMenu: false);
+            game.Do("network off");
+            game.WaitFor(() => game.Shows("MainMenu/PlayButton"), 30);
+            game.Do("wait 3");
+            Assert.Contains("\"reason\":\"letter\"", (string)Pending(game).Cast<object>().Single());
+            Assert.Equal(495, game.Coins);
+            Assert.Equal(520, device.Balance(token));
+
+            game.Do("click MenuButton", "wait 1", "click MenuPanel/SpinButton", "wait 1");
+            string screen = game.Screen();
+            Assert.Contains("WheelPart(Clone)[0]/ValueText (775,1467) \"x10\"", screen); // the server's layout, saved
+            Assert.Contains("WheelPart(Clone)[7]/ValueText (579,1514) \"x200\"", screen);
+
+            game.Do("network on", "wait 10");
+            Assert.Equal(495, device.Balance(token));
+            Assert.Empty(Pending(game));
+        }
+    }
+}
