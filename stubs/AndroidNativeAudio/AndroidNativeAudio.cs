@@ -9,7 +9,6 @@ public static class AndroidNativeAudio
     static Dictionary<int, string> pool;
     static int nextFileId, nextStreamId;
 
-    internal static void ResetState() { pool = null; }
 
     public static void makePool(int maxStreams = 16)
     {

@@ -10,7 +10,6 @@ public static class AppsFlyer
     static string devKey, appId, gcmProjectNumber;
     static readonly DateTime installTime = DateTime.UtcNow;
 
-    internal static void ResetState() { devKey = appId = gcmProjectNumber = null; }
 
     static void Report(string text) { Debug.Log("[AppsFlyer] " + text); }
 
@@ -53,7 +52,6 @@ public static class AppsFlyerTrackerCallbacks
 {
     public static event Action<string> OnConversionDataRecieved;
 
-    internal static void ResetState() { OnConversionDataRecieved = null; }
 
     internal static void Raise(string conversionData)
     {

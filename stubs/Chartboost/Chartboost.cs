@@ -32,14 +32,6 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didDismissRewardedVideo;
         public static event Action<CBLocation> didClickRewardedVideo;
 
-        internal static void ResetState()
-        {
-            cached.Clear();
-            loading.Clear();
-            didCacheRewardedVideo = null; didFailToLoadRewardedVideo = null; shouldDisplayRewardedVideo = null;
-            willDisplayVideo = null; didCompleteRewardedVideo = null; didCloseRewardedVideo = null;
-            didDismissRewardedVideo = null; didClickRewardedVideo = null;
-        }
 
         static void Report(string text) { Debug.Log("[Chartboost] " + text); }
 

@@ -20,12 +20,6 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-        internal static void ResetState()
-        {
-            IsInitialized = false;
-            AccessToken.CurrentAccessToken = null;
-            declined.Clear();
-        }
 
         static void Report(string text) { Debug.Log("[Facebook] " + text); }
 

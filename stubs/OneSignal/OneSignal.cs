@@ -18,7 +18,6 @@ public static class OneSignal
     static readonly Dictionary<string, string> sentTags = new Dictionary<string, string>();
     static NotificationOpened notificationOpened;
 
-    internal static void ResetState() { appIdInUse = null; subscribed = true; sentTags.Clear(); notificationOpened = null; }
 
     static void Report(string text) { Debug.Log("[OneSignal] " + text); }
 
