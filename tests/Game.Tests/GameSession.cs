@@ -36,10 +36,29 @@ namespace Game.Tests
             return Session;
         }
 
+        // The first run up to the second puzzle's hint tutorial (letter and category hint taken: 20 coins left).
+        public static readonly string[] ToHintTutorial = { "click Tutorial0/PlayButton", "wait 1", "click ContinueButton", "click LevelButton",
+            "click PuzzleButton", "wait 8", "drag 328,1560 914,1560 328,974 914,974", "wait 10",
+            "click Tutorial2/LetterHintButton", "wait 1", "click Tutorial2/CategoryHintButton", "wait 1" };
+        // Then GO and UP finish the second puzzle and pay the 500-coin tutorial bonus (520 coins, on puzzle 3).
+        public static readonly string[] EndTutorial = { "drag 328,1560 914,1560", "wait 2", "drag 914,974 328,974", "wait 12" };
+
+        /// <summary>Starts the game and plays the first-run tutorials through.</summary>
+        public GameSession PlayTutorials()
+        {
+            var game = Start();
+            game.Do(ToHintTutorial).Do(EndTutorial);
+            Assert.Equal(520, game.Coins);
+            return game;
+        }
+
+        /// <summary>The backend's store as it stands on disk.</summary>
+        public JsonNode Store() => JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "backend", "store.json")));
+
         /// <summary>The server's record of the player the device with this token plays as.</summary>
         public JsonNode ServerPlayer(string token)
         {
-            JsonNode store = JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "backend", "store.json")));
+            JsonNode store = Store();
             int id = (int)store["Devices"].AsArray().First(d => (string)d["Token"] == token)["PlayerId"];
             return store["Players"].AsArray().First(p => (int)p["Id"] == id);
         }
@@ -130,6 +149,7 @@ namespace Game.Tests
                 .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);
 
         public int Coins => (int)Get("User", "coins");
+        public string Token => (string)Call("UnityEngine.PlayerPrefs", "GetString", "device_token", "");
         public int Pref(string key) => (int)Call("UnityEngine.PlayerPrefs", "GetInt", key, 0);
 
         static void SetMember(object o, string name, object value)

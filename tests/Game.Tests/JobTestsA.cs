@@ -11,22 +11,8 @@ namespace Game.Tests
 {
     public class JobTestsA
     {
-        // First run up to the second puzzle's hint tutorial (letter and category hint taken: 20 coins left).
-        static readonly string[] ToHintTutorial = { "click Tutorial0/PlayButton", "wait 1", "click ContinueButton", "click LevelButton",
-            "click PuzzleButton", "wait 8", "drag 328,1560 914,1560 328,974 914,974", "wait 10",
-            "click Tutorial2/LetterHintButton", "wait 1", "click Tutorial2/CategoryHintButton", "wait 1" };
-        // Then GO and UP finish the second puzzle and pay the 500-coin tutorial bonus (520 coins, on puzzle 3).
-        static readonly string[] EndTutorial = { "drag 328,1560 914,1560", "wait 2", "drag 914,974 328,974", "wait 12" };
         // The first level's puzzles 3 to 10.
         static readonly string[] LevelOneRest = { "LION", "BEAR", "HI OX", "WOLF", "DUCK", "WE DO", "FROG", "GOAT" };
-
-        static GameSession FirstRun(Device device)
-        {
-            var game = device.Start();
-            game.Do(ToHintTutorial).Do(EndTutorial);
-            Assert.Equal(520, game.Coins);
-            return game;
-        }
 
         // Drags over the board's letters that spell the word (on a 2x2 board every letter neighbours the others).
         static void Spell(GameSession game, string word)
@@ -55,10 +41,9 @@ namespace Game.Tests
         static object Field(object o, string name) =>
             o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
         static int Count(string s, string part) => Regex.Matches(s, Regex.Escape(part)).Count;
-        static string Token(GameSession game) => (string)game.Call("UnityEngine.PlayerPrefs", "GetString", "device_token", "");
 
         static List<string> Records(Device device, string kind) =>
-            JsonNode.Parse(File.ReadAllText(Path.Combine(device.DataDir, "backend", "store.json")))["Records"].AsArray()
+            device.Store()["Records"].AsArray()
                 .Where(r => (string)r["Kind"] == kind).Select(r => (string)r["Body"]).ToList();
 
         // The path of the list item whose text child shows the text, e.g. "LevelItem(Clone)[3]".
@@ -69,7 +54,7 @@ namespace Game.Tests
         public void Job02_LevelListShowsDoneOpenAndLockedLevels_PuzzleListChecksDoneOnes_BackReturns()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             foreach (string p in LevelOneRest) Solve(game, p);
             game.Wait(6);
             game.Do("click NextLevelButton", "wait 10", "key Escape", "wait 1", "click ConfirmButton", "wait 1");
@@ -105,7 +90,7 @@ namespace Game.Tests
         public void Job03_WordsFlyToSlotsAndLettersFall_WrongWordsAskForHelp_PuzzlesSaveAndPost_LevelPaysCoins()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             Spell(game, "LION");
             game.Wait(1);
             string s = game.Screen();
@@ -145,12 +130,12 @@ namespace Game.Tests
             Assert.Equal(620, game.Coins);
             Assert.Contains("Letter(Clone)[0]/Text (328,1560) \"R\"", game.Screen());  // level 2 puzzle 1: DEER
             game.Wait(5);
-            Assert.Equal(620, device.Balance(Token(game)));
+            Assert.Equal(620, device.Balance(game.Token));
             var progress = Records(device, "user_progress");
             Assert.Equal(10, progress.Count);
             Assert.Contains("\"level\":0", progress[9]);
             Assert.Contains("\"puzzle\":9", progress[9]);
-            Assert.Equal("9", (string)device.ServerPlayer(Token(game))["States"][0]["puzzle"]);
+            Assert.Equal("9", (string)device.ServerPlayer(game.Token)["States"][0]["puzzle"]);
         }
 
         [Fact]
@@ -184,13 +169,13 @@ namespace Game.Tests
             Assert.DoesNotContain("Tutorial2/", game.Screen());
             Assert.Equal(0, game.Pref("tutorial2"));
 
-            game.Do(EndTutorial);
+            game.Do(Device.EndTutorial);
             Assert.Equal(520, game.Coins);
             Assert.Equal(1, game.Pref("tutorial2"));
             Assert.False((bool)gm.hand.activeInHierarchy);
             Assert.Contains("\"Puzzle 3\"", game.Screen());
             game.Wait(5);
-            Assert.Equal(520, device.Balance(Token(game)));
+            Assert.Equal(520, device.Balance(game.Token));
         }
 
         [Fact]
@@ -198,12 +183,12 @@ namespace Game.Tests
         {
             using var device = new Device();
             var game = device.Start();
-            game.Do(ToHintTutorial);
+            game.Do(Device.ToHintTutorial);
             Assert.Equal(20, game.Coins);
             game.Do("click Board/LetterHintButton", "wait 2");
             Assert.Contains("IAPPanel/Title", game.Screen());
             Assert.Equal(20, game.Coins);
-            game.Do("click IAPPanel/CloseButton", "wait 1").Do(EndTutorial);
+            game.Do("click IAPPanel/CloseButton", "wait 1").Do(Device.EndTutorial);
 
             game.Do("click Board/LetterHintButton", "wait 1");
             Assert.Contains("BlankLetter(Clone)[0]/HintLetterText (325,444) \"L\"", game.Screen());
@@ -212,7 +197,7 @@ namespace Game.Tests
             Assert.Contains("CategoryText (622,312) \"Animal\"", game.Screen());
             Assert.Equal(470, game.Coins);
             game.Wait(5);
-            Assert.Equal(470, device.Balance(Token(game)));
+            Assert.Equal(470, device.Balance(game.Token));
 
             game = device.Start();
             game.Do("wait 3", "click CollectButton", "wait 3", "click MainMenu/PlayButton", "click LevelItem(Clone)[0]",
@@ -229,7 +214,7 @@ namespace Game.Tests
         {
             using var device = new Device();
             var game = device.Start();
-            game.Do(ToHintTutorial).Do("drag 328,1560 914,1560", "wait 2");
+            game.Do(Device.ToHintTutorial).Do("drag 328,1560 914,1560", "wait 2");
             string s = game.Screen();
             Assert.Contains("BlankLetter(Clone)[1]/LetterText (424,444) \"O\"", s);
             Assert.Equal(2, Count(s, "Letter(Clone)[") - Count(s, "BlankLetter(Clone)["));
@@ -242,7 +227,7 @@ namespace Game.Tests
             Assert.DoesNotContain("LetterText (424,444) \"O\"", s);
             Assert.Contains("UndoButton (471,104) not-interactable", s);
 
-            game.Do(EndTutorial);  // the word is found again and the puzzle completes
+            game.Do(Device.EndTutorial);  // the word is found again and the puzzle completes
             Assert.Equal(2, game.Pref("puzzleProgressEnglish"));
         }
 
@@ -250,7 +235,7 @@ namespace Game.Tests
         public void Job07_FromLevelSixTheViewButtonSwitchesWordsBetweenPanelAndList()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 50);  // skip ahead: levels 1-5 solved
             game = device.Start();
             game.Do("wait 3", "click CollectButton", "wait 3", "click RatingPanel/CloseButton", "wait 1", "click MainMenu/PlayButton", "wait 1");
@@ -283,7 +268,7 @@ namespace Game.Tests
         public void Job08_EscapeAsksBeforeLeavingPuzzle_BackButtonsReturn_QuitOnMainEndsProgram()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             game.Do("key Escape", "wait 1");
             Assert.Contains("MessageDialog/Title (621,1354) \"Return to menu\"", game.Screen());
             game.Do("click CancelButton", "wait 1");
@@ -315,7 +300,7 @@ namespace Game.Tests
             var game = device.Start();
             game.Do("click MenuButton", "wait 1");
             Assert.DoesNotContain("MenuPanel/Title", game.Screen());
-            game.Do(ToHintTutorial).Do(EndTutorial);
+            game.Do(Device.ToHintTutorial).Do(Device.EndTutorial);
 
             game.Do("click MenuButton", "wait 1");
             string s = game.Screen();
@@ -348,7 +333,7 @@ namespace Game.Tests
         public void Job09_ContactEmailWhatsappTwitterReachTheDevice_MissingAppSaysSo()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click WhatsappButton", "wait 1");
             Assert.Contains("Whatsapp is not installed on this device.", game.Screen());
 
@@ -405,7 +390,7 @@ namespace Game.Tests
             Assert.Single(orders);
             Assert.Contains("coins_1200", orders[0]);
             Assert.Contains("USD1.99", orders[0]);
-            Assert.Equal(1270, device.Balance(Token(game)));
+            Assert.Equal(1270, device.Balance(game.Token));
             Assert.DoesNotContain("LoadingScreen/LoadingText", game.Screen());
         }
 
@@ -417,7 +402,7 @@ namespace Game.Tests
         public void Job11_SpinWheelFromServerConfig_CostsHundredAndPays_TooFewCoinsSaysSo()
         {
             using var device = new Device();
-            var game = FirstRun(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click MenuPanel/SpinButton", "wait 1");
             string s = game.Screen();
             Assert.Equal(new[] { "x10", "x25", "x50", "x100", "x200" },  // coin slots of the server's spin_wheel
@@ -441,7 +426,7 @@ namespace Game.Tests
             Assert.True(game.Coins < 100);
             Assert.Contains("coins", outcomes);
             game.Wait(6);
-            Assert.Equal(game.Coins, device.Balance(Token(game)));
+            Assert.Equal(game.Coins, device.Balance(game.Token));
             game.Do("click SpinWheelPanel/SpinButton", "wait 1");
             Assert.Contains("MessageDialog/Title (621,1354) \"Not enough coins\"", game.Screen());
             game.Do("click CancelButton", "wait 1", "click Backdrop", "wait 1");

@@ -15,21 +15,7 @@ namespace Game.Tests
 
         // First start, the gift, the scripted first puzzle and the hint tutorial: ends on puzzle 3
         // with 520 coins, progress 2 and the menu unlocked.
-        static GameSession Tutorial(Device device)
-        {
-            var game = device.Start();
-            game.Do("wait 5", "click ContinueButton", "wait 8",
-                "click Tutorial0/PlayButton", "click LevelButton", "click PuzzleButton", "wait 8",
-                "drag 328,1560 914,1560 328,974 914,974", "wait 8",
-                "click Tutorial2/LetterHintButton", "wait 2", "click Tutorial2/CategoryHintButton", "wait 2",
-                "drag 328,1560 914,1560", "wait 2", "drag 914,974 328,974", "wait 10");
-            Assert.Equal(520, game.Coins);
-            return game;
-        }
-
         static string Pref(GameSession g, string key) => (string)g.Call("UnityEngine.PlayerPrefs", "GetString", key, "");
-        static string Token(GameSession g) => Pref(g, "device_token");
-        static JsonNode Store(Device d) => JsonNode.Parse(File.ReadAllText(Path.Combine(d.DataDir, "backend", "store.json")));
         static IList Pending(GameSession g)
         {
             object gm = g.T("GameManager").GetField("instance").GetValue(null);
@@ -41,7 +27,7 @@ namespace Game.Tests
         public void Job12_DailyReward_ShowsStreakAndCollectingClaimsOnServerAndPays()
         {
             using var device = new Device();
-            string token = Token(Tutorial(device));
+            string token = device.PlayTutorials().Token;
 
             var game = device.Start();
             game.WaitFor(() => game.Shows("CollectButton"));
@@ -70,7 +56,7 @@ namespace Game.Tests
         public void Job13_RewardedVideo_NoneBeforeTheWait_ThenWatchingPaysConfiguredCoins()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1");
             Assert.Contains("VideoButton/Reward (1064,1224) \"x20\"", game.Screen());
             game.Do("click VideoButton", "wait 1");
@@ -81,7 +67,7 @@ namespace Game.Tests
             game.Do("click VideoButton", "wait 8");
             Assert.Contains("didCompleteRewardedVideo", game.Log.ToString());
             Assert.Equal(540, game.Coins); // the configured 20, not the SDK's 10
-            Assert.Equal(540, device.Balance(Token(game)));
+            Assert.Equal(540, device.Balance(game.Token));
         }
 
         [Fact]
@@ -93,7 +79,7 @@ namespace Game.Tests
             game.Do("wait 1");
             Assert.Contains("CoinsText (621,984) \"+20 COINS\"", game.Screen());
             Assert.True(game.Shows("A gift for you!"));
-            string token = Token(game);
+            string token = game.Token;
             game.WaitFor(() => Pending(game).Count == 0);
             Assert.Equal(50, device.Balance(token)); // the starter coins were queued and synced
             Assert.Equal(50, game.Coins);             // the gift waits for Continue
@@ -103,7 +89,7 @@ namespace Game.Tests
             Assert.Contains("\"reason\":\"gift\"", (string)Pending(game)[0]); // queued, with the gift's id
             game.WaitFor(() => Pending(game).Count == 0, 6);
             Assert.Equal(70, device.Balance(token));
-            var gift = Store(device)["Gifts"].AsArray().Single();
+            var gift = device.Store()["Gifts"].AsArray().Single();
             Assert.True((bool)gift["Committed"]);
 
             game = device.Start();
@@ -117,7 +103,7 @@ namespace Game.Tests
         public void Job15_Language_AsksAwayFromMain_ChangesTextsAndPuzzles_KeepsProgressPerLanguage()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click LanguageButton", "wait 1", "click German", "wait 1");
             Assert.True(game.Shows("Change the language and return to the main menu?"));
             game.Do("click ConfirmButton", "wait 2");
@@ -146,7 +132,7 @@ namespace Game.Tests
         public void Job16_FacebookSignIn_ShowsAccountNameAndPhoto_SignOutRestoresPlayer()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1");
             string player = Pref(game, "user_name");
             Assert.Contains("MenuPanel/UserName (824,1784) \"Player ", game.Screen());
@@ -155,7 +141,7 @@ namespace Game.Tests
             Assert.True(game.Shows("MenuPanel/UserName (824,1784) \"Alex\""));
             Assert.True(game.Shows("FacebookLoginButton/Label (824,1684) \"Log out\""));
             Assert.Equal(device.Server.Url + "graph/100004567890123/picture?height=128&width=128", Pref(game, "photo_url"));
-            Assert.Equal("100004567890123", (string)device.ServerPlayer(Token(game))["FacebookId"]);
+            Assert.Equal("100004567890123", (string)device.ServerPlayer(game.Token)["FacebookId"]);
 
             game.Do("click FacebookLoginButton", "wait 3");
             Assert.True(game.Shows("FacebookLoginButton/Label (824,1684) \"Log in with Facebook\""));
@@ -169,11 +155,11 @@ namespace Game.Tests
         {
             using var first = new Device();
             using var second = new Device(first);
-            var a = Tutorial(first);
+            var a = first.PlayTutorials();
             a.Do(Lion, "wait 8", "click MenuButton", "wait 1", "click FacebookLoginButton", "wait 3"); // 520 coins, progress 3
-            string tokenA = Token(a);
+            string tokenA = a.Token;
 
-            var b = Tutorial(second);
+            var b = second.PlayTutorials();
             b.Do("click Board/LetterHintButton", "wait 6", "click MenuButton", "wait 1", "click FacebookLoginButton", "wait 3");
             string screen = b.Screen();
             Assert.Contains("FacebookAccount/UserName (351,1404) \"Alex\"", screen);
@@ -186,14 +172,14 @@ namespace Game.Tests
             Assert.False(b.Shows("FacebookAccount/SelectButton"));
             Assert.Equal(520, b.Coins);
             Assert.Equal(3, b.Pref("puzzleProgressEnglish"));
-            Assert.Equal((int)first.ServerPlayer(tokenA)["Id"], (int)first.ServerPlayer(Token(b))["Id"]);
+            Assert.Equal((int)first.ServerPlayer(tokenA)["Id"], (int)first.ServerPlayer(b.Token)["Id"]);
         }
 
         [Fact]
         public void Job17_InviteFriends_SearchFilters_InvitingRecordsAndPaysEveryFive()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
             Assert.True(game.Shows("\"Invite 5 friends and win 100 coins!\""));
             Assert.True(game.Shows("FriendItem(Clone)[11]/NameText (621,74) \"Can\""));
@@ -211,9 +197,9 @@ namespace Game.Tests
                 "click FriendItem(Clone)[3]", "click FriendItem(Clone)[4]", "click Ready/InviteButton", "wait 8");
             Assert.Contains("AppRequest", game.Log.ToString());
             Assert.Equal(620, game.Coins);
-            var invited = device.ServerPlayer(Token(game))["Invited"].AsArray().Select(n => (string)n).ToArray();
+            var invited = device.ServerPlayer(game.Token)["Invited"].AsArray().Select(n => (string)n).ToArray();
             Assert.Equal(new[] { "Emma Schneider", "Liam Walker", "Sofia Garcia", "Noah Becker", "Mia Rossi" }, invited);
-            Assert.Equal(620, device.Balance(Token(game)));
+            Assert.Equal(620, device.Balance(game.Token));
 
             game.Do("click FBInviteWindow/CloseButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
             Assert.True(game.Shows("FriendItem(Clone)[0]/NameText (621,1504) \"Lucas\"")); // the invited are left out
@@ -224,7 +210,7 @@ namespace Game.Tests
         public void Job18_AskAFriend_TakesScreenshotUploadsAndSharesToFeed()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             for (int k = 0; k < 60 && !game.Shows("Why not ask a friend for help?"); k++)
             {
                 game.Do(Wrong);
@@ -236,7 +222,7 @@ namespace Game.Tests
             game.Do("click ConfirmButton", "wait 5");
             string log = game.Log.ToString();
             Assert.Contains("[BlurOptimized] screenshot 1242x2208", log);
-            var record = Store(device)["Records"].AsArray().Single(r => (string)r["Kind"] == "share_image");
+            var record = device.Store()["Records"].AsArray().Single(r => (string)r["Kind"] == "share_image");
             var body = JsonNode.Parse((string)record["Body"]);
             Assert.Equal("2", (string)body["puzzle"]);
             Assert.Equal("English", (string)body["lang"]);
@@ -251,7 +237,7 @@ namespace Game.Tests
         public void Job19_Avatar_PickedAvatarStaysAfterRestart()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click UserAvatar", "wait 1");
             Assert.True(game.Shows("toggle AvatarItem(Clone)[0] (281,1494) on"));
             game.Do("click AvatarItem(Clone)[2]", "wait 1", "click AvatarSelection/CloseButton", "wait 1");
@@ -301,8 +287,8 @@ namespace Game.Tests
         public void Job21_Offline_StoreShowsConnectionDialog_SignInRetries_CoinsAndProgressSyncLater()
         {
             using var device = new Device();
-            var game = Tutorial(device);
-            string token = Token(game);
+            var game = device.PlayTutorials();
+            string token = game.Token;
             game.Do("network off", "wait 5", "click MenuButton", "wait 1", "click StoreButton", "wait 1");
             Assert.True(game.Shows("\"Connection problem\""));
             game.Do("click CancelButton", "click CloseMenuPanel", "wait 1",
@@ -325,7 +311,7 @@ namespace Game.Tests
         public void Job22_HintsCategoriesAndPreferences_SurviveRestart()
         {
             using var device = new Device();
-            var game = Tutorial(device);
+            var game = device.PlayTutorials();
             game.Do("click Board/LetterHintButton", "wait 1", "click Board/CategoryHintButton", "wait 1",
                 "click MenuButton", "wait 1", "click SoundButton", "click NotificationButton", "wait 1");
 
@@ -345,8 +331,8 @@ namespace Game.Tests
         public void Job22_PendingTransactionsAndWheelLayout_SurviveOfflineRestart()
         {
             using var device = new Device();
-            var game = Tutorial(device);
-            string token = Token(game);
+            var game = device.PlayTutorials();
+            string token = game.Token;
             game.Do("network off", "click Board/LetterHintButton", "wait 3");
 
             game = device.Start(toMenu: false);

@@ -13,14 +13,14 @@ namespace Game.Tests
             game.WaitFor(() => game.Shows("MainMenu/PlayButton"), 30);
             game.WaitFor(() => game.Coins == 50);
             Assert.Contains("Inventing: Fire", game.Screen());
-            string token = (string)game.Call("UnityEngine.PlayerPrefs", "GetString", "device_token", "");
+            string token = game.Token;
             Assert.NotEqual("", token);
             game.Wait(5);
 
             var again = device.Start();
             again.Wait(3);
             Assert.Equal(50, again.Coins);
-            Assert.Equal(token, again.Call("UnityEngine.PlayerPrefs", "GetString", "device_token", ""));
+            Assert.Equal(token, again.Token);
             Assert.Equal(50, device.Balance(token));
         }
     }
