@@ -13,6 +13,15 @@ namespace Player.Scenes
     {
         static MessageDialog dialog;
 
+        // A full-screen, transparent backdrop, hidden until a window fades it in.
+        static Image HiddenBackdrop(string name, Transform c)
+        {
+            Image b = Ui.Img(name, c, 0, 0, 1242, 2208);
+            b.color = new Color(0f, 0f, 0f, 0f);
+            b.enabled = false;
+            return b;
+        }
+
         static void BuildWindows()
         {
             Transform c = canvas;
@@ -21,9 +30,7 @@ namespace Player.Scenes
             BuildAnimatedCoin(c);
 
             // The backdrop shared by the windows: hidden (Image disabled); a tap closes the active panel.
-            Image backdrop = Ui.Img("Backdrop", c, 0, 0, 1242, 2208);
-            backdrop.color = new Color(0f, 0f, 0f, 0f);
-            backdrop.enabled = false;
+            Image backdrop = HiddenBackdrop("Backdrop", c);
             Button bb = backdrop.gameObject.AddComponent<Button>();
 
             BuildStore(c);
@@ -36,9 +43,7 @@ namespace Player.Scenes
             BuildRating(c);
 
             // Message dialog: its own backdrop below it; the dialog is shown by scaling it up.
-            Image dbg = Ui.Img("DialogBackdrop", c, 0, 0, 1242, 2208);
-            dbg.color = new Color(0f, 0f, 0f, 0f);
-            dbg.enabled = false;
+            Image dbg = HiddenBackdrop("DialogBackdrop", c);
             GameObject d = Ui.Scale0(Ui.Img("MessageDialog", c, 0, 0, 1000, 700).gameObject);
             dialog = d.AddComponent<MessageDialog>();
             dialog.messageBG = dbg;
