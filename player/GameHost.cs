@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using Backend;
@@ -81,7 +82,14 @@ namespace Player
                     GameObject go = EngineLoop.Find(arg);
                     if (go == null) Out.WriteLine("no object: " + arg);
                     else if (!go.activeInHierarchy) Out.WriteLine("not shown: " + arg);
-                    else EngineLoop.Click(go);
+                    else Touch(go, arg);
+                    break;
+                case "type":
+                    string[] pt = arg.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+                    GameObject field = pt.Length > 0 ? EngineLoop.Find(pt[0]) : null;
+                    InputField input = field != null && field.activeInHierarchy ? field.GetComponent<InputField>() : null;
+                    if (input == null || !input.IsInteractable()) Out.WriteLine("no text field: " + arg);
+                    else input.text = pt.Length > 1 ? pt[1] : "";
                     break;
                 case "drag":
                     Drag(arg);
@@ -100,10 +108,20 @@ namespace Player
                 case "quit":
                     return;
                 default:
-                    Out.WriteLine("unknown command: " + w[0] + " (screen, click PATH, drag X,Y X,Y ..., key NAME, wait SECONDS, network on|off, quit)");
+                    Out.WriteLine("unknown command: " + w[0] + " (screen, click PATH, type PATH TEXT, drag X,Y X,Y ..., key NAME, wait SECONDS, network on|off, quit)");
                     return;
             }
             EngineLoop.RunFrame();
+        }
+
+        // A finger on the centre of go: the topmost raycast target there gets the touch, through the
+        // object that handles it; says so when that is not what was named.
+        static void Touch(GameObject go, string arg)
+        {
+            Graphic hit = EngineLoop.RaycastUI(Pos(go.transform, go.transform as RectTransform));
+            GameObject want = EngineLoop.Handler(go) ?? go, got = hit == null ? null : EngineLoop.Handler(hit.gameObject) ?? hit.gameObject;
+            if (got != want) Out.WriteLine("touched " + (got == null ? "nothing" : PathOf(got)) + " instead of " + arg);
+            if (hit != null) EngineLoop.Click(hit.gameObject);
         }
 
         // Press at the first point, move through the others a few frames each, release at the last.
@@ -132,53 +150,82 @@ namespace Player
             EngineLoop.Release(pts[pts.Count - 1]);
         }
 
-        // What is shown: each visible Text with its path, screen position and text, and each clickable
-        // object with its path and whether it is interactable. Only the canvas is drawn; objects shrunk
-        // to nothing, masked to nothing, transparent or off the screen are not shown.
+        // What is shown: each visible Text with its path, screen position and text, each clickable object
+        // with its path and whether it is interactable, and each other visible Image with its path, position,
+        // size, sprite, colour (when not white) and fill (when filled). Only the canvas is drawn; objects
+        // shrunk to nothing, masked away, transparent or off the screen are not shown.
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
             List<string[]> paths = Paths();
             foreach (GameObject root in EngineLoop.AllObjects())
-                if (root.transform.parent == null && root.name == "Canvas") Walk(root, sb, paths);
+                if (root.transform.parent == null && root.name == "Canvas") Walk(root, sb, paths, new Rect(0f, 0f, 1242f, 2208f));
             return sb.ToString();
         }
 
-        static void Walk(GameObject go, StringBuilder sb, List<string[]> paths)
+        static void Walk(GameObject go, StringBuilder sb, List<string[]> paths, Rect clip)
         {
             if (!go.activeInHierarchy) return;
             Transform t = go.transform;
             if (Mathf.Abs(t.localScale.x) < 1e-3f || Mathf.Abs(t.localScale.y) < 1e-3f) return;
             RectTransform rt = t as RectTransform;
             Mask mask = go.GetComponent<Mask>();
-            if (mask != null && mask.enabled && rt != null && (rt.rect.width < 1f || rt.rect.height < 1f)) return;
+            if (mask != null && mask.enabled && rt != null)
+            {
+                Vector2 a = Screen(t.TransformPoint(rt.rect.xMin, rt.rect.yMin, 0f)), b = Screen(t.TransformPoint(rt.rect.xMax, rt.rect.yMax, 0f));
+                float x0 = Mathf.Max(clip.xMin, Mathf.Min(a.x, b.x)), y0 = Mathf.Max(clip.yMin, Mathf.Min(a.y, b.y));
+                clip = new Rect(x0, y0, Mathf.Min(clip.xMax, Mathf.Max(a.x, b.x)) - x0, Mathf.Min(clip.yMax, Mathf.Max(a.y, b.y)) - y0);
+                if (clip.width < 1f || clip.height < 1f) return;
+            }
 
             Vector2 at = Pos(t, rt);
-            bool onScreen = at.x >= 0f && at.x <= 1242f && at.y >= 0f && at.y <= 2208f;
+            bool onScreen = at.x >= clip.xMin && at.x <= clip.xMax && at.y >= clip.yMin && at.y <= clip.yMax;
+            string line = PathOf(go, paths) + " " + Show(at);
             Text text = go.GetComponent<Text>();
             if (onScreen && text != null && text.enabled && text.text.Length > 0 && text.color.a > 0.01f)
-                sb.Append("text   ").Append(PathOf(go, paths)).Append(' ').Append(Show(at)).Append(" \"")
-                  .Append(text.text.Replace("\n", "\\n")).Append("\"\n");
+                sb.Append("text   ").Append(line).Append(" \"").Append(text.text.Replace("\n", "\\n")).Append("\"\n");
 
             Graphic g = go.GetComponent<Graphic>();
+            Selectable sel = go.GetComponent<Selectable>();
+            EventTrigger et = go.GetComponent<EventTrigger>();
             if (onScreen && (g == null || g.enabled))
             {
-                Selectable sel = go.GetComponent<Selectable>();
-                EventTrigger et = go.GetComponent<EventTrigger>();
                 if (sel is Button || sel is Toggle)
                 {
                     if (sel.enabled)
                     {
-                        sb.Append(sel is Button ? "button " : "toggle ").Append(PathOf(go, paths)).Append(' ').Append(Show(at));
+                        sb.Append(sel is Button ? "button " : "toggle ").Append(line);
                         if (sel is Toggle tg) sb.Append(tg.isOn ? " on" : " off");
                         sb.Append(sel.IsInteractable() ? " interactable\n" : " not-interactable\n");
                     }
                 }
                 else if (et != null && et.enabled)
-                    sb.Append("touch  ").Append(PathOf(go, paths)).Append(' ').Append(Show(at)).Append(" interactable\n");
+                    sb.Append("touch  ").Append(line).Append(" interactable\n");
+                else if (g is Image img && img.color.a > 0.01f)
+                {
+                    Vector3 s = t.lossyScale;
+                    sb.Append("image  ").Append(line).Append(' ').Append(Mathf.RoundToInt(rt.rect.width * Mathf.Abs(s.x))).Append('x')
+                      .Append(Mathf.RoundToInt(rt.rect.height * Mathf.Abs(s.y))).Append(" \"")
+                      .Append(Art(img.overrideSprite)).Append('"');
+                    Color c = img.color;
+                    if (c != Color.white) sb.Append(" colour ").Append(string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.00", CultureInfo.InvariantCulture))));
+                    if (img.type == Image.Type.Filled) sb.Append(" fill ").Append(img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+                    sb.Append('\n');
+                }
             }
-            foreach (Transform c in t) Walk(c.gameObject, sb, paths);
+            foreach (Transform c in t) Walk(c.gameObject, sb, paths, clip);
         }
+
+        // What a sprite shows: its picture's name (a bundled avatar), else its own (the player's blank art),
+        // else a downloaded picture of that size.
+        static string Art(Sprite sp)
+        {
+            if (sp == null) return "";
+            if (sp.texture != null && !string.IsNullOrEmpty(sp.texture.name)) return sp.texture.name;
+            return sp.name.Length > 0 ? sp.name : "picture " + Mathf.RoundToInt(sp.rect.width) + "x" + Mathf.RoundToInt(sp.rect.height);
+        }
+
+        static Vector2 Screen(Vector3 world) { return new Vector2(world.x + 621f, world.y + 1104f); }
 
         // Screen pixels of the rect's centre (screen (0,0) is the bottom-left corner).
         static Vector2 Pos(Transform t, RectTransform rt)

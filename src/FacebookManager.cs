@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Common.Extensions.String;
 using Facebook.Unity;
 using LitJson;
 using UnityEngine;
@@ -83,7 +84,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		// The fallback name is not saved, so reads return it until a name is set. LogoutFromFB
 		// stores this same form explicitly.
-		get { return PlayerPrefs.GetString(NAME, "Player_" + Mathf.Abs(SystemInfo.deviceUniqueIdentifier.GetHashCode())); }
+		get { return PlayerPrefs.GetString(NAME, "Player_" + SystemInfo.deviceUniqueIdentifier.GetStableHashCode()); }
 		set { PlayerPrefs.SetString(NAME, value); }
 	}
 
@@ -114,7 +115,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		FB.LogOut();
 		FBId = string.Empty;
-		Name = "Player_" + Mathf.Abs(SystemInfo.deviceUniqueIdentifier.GetHashCode());
+		Name = "Player_" + SystemInfo.deviceUniqueIdentifier.GetStableHashCode();
 		User.SetPhotoUrl("Avatar0");
 
 		FireFBLogin(false);

@@ -36,7 +36,7 @@ namespace Player.Scenes
             gm.aspectRatioModifier = 1f;
             gm.userInteractionEnabled = true;
             gm.boardItemHeight = BoardItemHeight;
-            gm.levelIconsArr = Ui.Sprites(90, 400, 400);
+            gm.levelIconsArr = Ui.Sprites("level", 90, 400, 400);
 
             GameObject cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
@@ -60,6 +60,8 @@ namespace Player.Scenes
             gm.puzzleSelect = ListScreen("PuzzleSelect", "PUZZLES", gamePanel.transform, out gm.puzzleItemList);
             GameObject mask = gm.circleMask = Ui.Img("CircleMask", gamePanel.transform, 0, 0, 2800, 2800).gameObject;
             mask.AddComponent<Mask>().enabled = false;
+            mask.GetComponent<Image>().raycastTarget = false;
+            mask.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);   // the mask's shape only, not drawn
             BuildBoard(mask.transform);
             BuildHeader();
             BuildMenuPanel();
@@ -101,6 +103,7 @@ namespace Player.Scenes
         {
             GameObject go = Ui.Img(name, parent, left, top, w, h).gameObject;
             Ui.TopLeft(go);
+            go.AddComponent<Mask>();
             GameObject content = Ui.Obj("Content", go.transform, 0, 0, w, 100);
             Ui.TopLeft(content);
             ItemList list = go.AddComponent<ItemList>();
@@ -126,9 +129,9 @@ namespace Player.Scenes
             ItemList words = gm.boardItemList = ScrollList("BlankWordList", b, -621, -480, 1242, 560);
             board.blankWordList = words.gameObject;
             words.gameObject.SetActive(false);
-            board.activeLetterSprite = Ui.Sprite(180, 180);
-            board.blankLetterSprite = Ui.Sprite(180, 180);
-            board.viewButtonSprites = new[] { Ui.Sprite(144, 37), Ui.Sprite(72, 78) };
+            board.activeLetterSprite = Ui.Sprite("active letter", 180, 180);
+            board.blankLetterSprite = Ui.Sprite("blank letter", 180, 180);
+            board.viewButtonSprites = new[] { Ui.Sprite("panel view", 144, 37), Ui.Sprite("list view", 72, 78) };
             board.letterHintButton = Ui.Btn("LetterHintButton", b, -450, -1000, 260, 140, board, "HintLetter", "HINT_LETTER");
             board.undoButton = Ui.Btn("UndoButton", b, -150, -1000, 260, 140, board, "Undo", "UNDO");
             board.viewButton = Ui.Btn("ViewButton", b, 150, -1000, 260, 140, board, "ViewButtonClicked");
@@ -151,9 +154,9 @@ namespace Player.Scenes
             header.backButton = Ui.Btn("BackButton", h, -390, 0, 140, 140, header, "BackButtonClicked").gameObject;
             header.backButton.SetActive(false);
             header.WCLogo = Ui.Img("WCLogo", h, 0, 60, 400, 100);
-            header.spr_wordCraft = Ui.Sprite(400, 100);
+            header.spr_wordCraft = Ui.Sprite("logo", 400, 100);
             header.levelIcon = Ui.Img("LevelIcon", h, -200, -30, 100, 75);
-            header.text_invention = Ui.Txt("InventionText", h, 120, 20, 620, 70, "", 40);
+            header.text_invention = Ui.Txt("InventionText", header.WCLogo.transform, 120, -40, 620, 70, "", 40);
             header.text_bonus = Ui.Txt("BonusText", h, -200, -90, 140, 50, "", 36);
             Image pbImg = Ui.Img("ProgressBar", h, 120, -60, 910, 43);
             header.progressBar = ProgressBar(pbImg);
@@ -192,8 +195,9 @@ namespace Player.Scenes
             Transform m = mo.transform;
             Ui.Txt("Title", m, 0, 900, 900, 90, "", 64, "SETTINGS");
             Button avatar = Ui.Btn("UserAvatar", m, -360, 760, 200, 200, menu, "AvatarSelectionButtonClicked");
-            menu.userAvatar = avatar.gameObject.AddComponent<Photo>();
-            menu.userAvatar.photoRenderer = avatar.GetComponent<Image>();
+            Image picture = Ui.Img("Picture", avatar.transform, 0, 0, 200, 200);
+            menu.userAvatar = picture.gameObject.AddComponent<Photo>();
+            menu.userAvatar.photoRenderer = picture;
             Ui.Txt("AvatarLabel", avatar.transform, 0, -120, 200, 40, "", 32, "AVATAR");
             menu.userName = Ui.Txt("UserName", m, 120, 800, 560, 80, "", 48);
             Button fb = Ui.Btn("FacebookLoginButton", m, 120, 700, 560, 100, menu, "FBLoginButtonClicked");

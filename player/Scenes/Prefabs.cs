@@ -24,7 +24,7 @@ namespace Player.Scenes
             l.tag = "Letter";
             l.AddComponent<Letter>();
             l.AddComponent<BoxCollider2D>().size = new Vector2(300, 300);
-            Ui.Img("Image", l.transform, 0, 0, 300, 300);
+            Ui.Img("Image", l.transform, 0, 0, 300, 300).sprite = Ui.Sprite("letter", 300, 300);
             Ui.Txt("Text", l.transform, 0, 0, 300, 300, "", 225);
 
             // Slot of a hidden word: its Image is the slot background; letter, image and hint start hidden.
@@ -66,7 +66,7 @@ namespace Player.Scenes
             PuzzleItem pi = p.PuzzleItem.AddComponent<PuzzleItem>();
             pi.puzzleButton = Ui.On(pbtn, pi, "OnPuzzleButtonClicked");
             pbtn.interactable = false;
-            pi.puzzleText = Ui.Txt("PuzzleText", pbtn.transform, 275, 40, 551, 70, "", 48);
+            pi.puzzleText = Ui.Txt("PuzzleText", pbtn.transform, 275, -40, 551, 70, "", 48);
             Ui.TopLeft(Ui.Obj("Letters", pbtn.transform, 0, 0, 551, 551));
             pi.checkImage = Ui.Img("Check", pbtn.transform, 500, -50, 80, 80);
             pi.checkImage.enabled = false;
@@ -91,6 +91,7 @@ namespace Player.Scenes
             // Wheel slice: child 0 icon, child 1 value text.
             Image wp = Ui.Img("WheelPart", h, 0, 0, 700, 700);
             p.WheelPart = wp.gameObject;
+            wp.type = Image.Type.Filled;
             p.WheelPart.AddComponent<WheelPart>();
             Ui.Img("Icon", wp.transform, 0, 250, 100, 100);
             Ui.Txt("ValueText", wp.transform, 0, 200, 160, 60, "", 48);

@@ -99,7 +99,7 @@ namespace Player.Scenes
             Ui.TopLeft(pz.gameObject);
             Ui.On(pz, pz.gameObject.AddComponent<PuzzleItem>(), "OnPuzzleButtonClicked");
             Ui.On(pz, tut0, "EndTutorial");
-            Ui.Txt("Text", Ui.Obj("Title", pz.transform, 275, 40, 551, 70).transform, 0, 0, 551, 70, "", 48);
+            Ui.Txt("Text", Ui.Obj("Title", pz.transform, 275, -40, 551, 70).transform, 0, 0, 551, 70, "", 48);
             Transform letters = Ui.Obj("Letters", pz.transform, 0, 0, 551, 551).transform;
             for (int i = 0; i < 4; i++) Ui.Txt("Letter" + i, letters, 0, 0, 275, 275, "", 100);
             tut0.puzzleButton = pz.gameObject;
@@ -108,6 +108,7 @@ namespace Player.Scenes
 
             gm.tutorial1GO = Ui.Img("Tutorial1", c, 0, 0, 1242, 2208, false).gameObject;
             gm.tutorial1GO.AddComponent<Animator>();
+            gm.tutorial1GO.GetComponent<Image>().raycastTarget = false;
 
             GameObject t2 = gm.tutorial2GO = Ui.Obj("Tutorial2", c, 0, 0, 1242, 2208);
             Tutorial2 tut2 = t2.AddComponent<Tutorial2>();
@@ -122,7 +123,9 @@ namespace Player.Scenes
             bc.gameObject.SetActive(false);
             t2.SetActive(false);
 
-            gm.hand = Ui.Img("Hand", c, 0, 0, 200, 200, false).gameObject;
+            Image hand = Ui.Img("Hand", c, 0, 0, 200, 200, false);
+            hand.raycastTarget = false;
+            gm.hand = hand.gameObject;
         }
 
         static void BuildPuzzleComplete(Transform c)
@@ -180,9 +183,9 @@ namespace Player.Scenes
             Window(sw.IAPPanel.transform, "STORE", sw, "HideStore");
             sw.products = Ui.Obj("Products", sw.IAPPanel.transform, 0, -100, 1000, 1200);
             sw.productPrefab = P.Product;
-            sw.icons = Ui.Sprites(6, 160, 160);
-            sw.dealIcons = Ui.Sprites(2, 260, 60);
-            sw.footerSprite = Ui.Sprite(1000, 220);
+            sw.icons = Ui.Sprites("coins", 6, 160, 160);
+            sw.dealIcons = new[] { Ui.Sprite("best deal", 260, 60), Ui.Sprite("most popular", 260, 60) };
+            sw.footerSprite = Ui.Sprite("footer", 1000, 220);
             sw.productTexts = new string[0];
             sw.pricesTexts = new string[0];
         }
@@ -201,8 +204,8 @@ namespace Player.Scenes
             sw.coinAnimationStartPos = Ui.Rt(Ui.Obj("CoinStart", p.transform, 0, -600, 10, 10));
             sw.coinAnimationEndPos = Ui.Rt(Ui.Obj("CoinEnd", p.transform, 450, 984, 10, 10));
             sw.wheelPartPrefab = P.WheelPart;
-            sw.coinImage = Ui.Sprite(120, 120);
-            sw.sprites = Ui.Sprites(3, 100, 100);
+            sw.coinImage = Ui.Sprite("coin", 120, 120);
+            sw.sprites = new[] { Ui.Sprite("free spin", 100, 100), Ui.Sprite("coins", 100, 100), Ui.Sprite("no luck", 100, 100) };
         }
 
         static void BuildDaily(Transform c)
@@ -224,7 +227,7 @@ namespace Player.Scenes
                 dw.hintsTexts[i] = Ui.Txt("HintsText", bg.transform, 0, -120, 190, 60, "", 36);
                 dw.checkIcons[i] = Ui.Scale0(Ui.Img("Check", bg.transform, 0, 20, 100, 100).gameObject);
             }
-            dw.bgSprites = Ui.Sprites(3, 190, 400);
+            dw.bgSprites = new[] { Ui.Sprite("past day", 190, 400), Ui.Sprite("today", 190, 400), Ui.Sprite("later day", 190, 400) };
             dw.btnCollect = Ui.Btn("CollectButton", p.transform, 0, -320, 500, 150, dw, "OnCollectButtonClicked", "COLLECT");
         }
 
@@ -275,7 +278,8 @@ namespace Player.Scenes
             Ui.Btn("PermissionButton", states[2].transform, 0, -100, 500, 150, fi, "GetFBPermissionBtnClicked", "OK");
             Transform r = states[5].transform;
             InputField search = Ui.Img("SearchField", r, 0, 650, 900, 100).gameObject.AddComponent<InputField>();
-            Ui.Txt("Placeholder", search.transform, 0, 0, 900, 100, "", 44, "SEARCH");
+            Ui.Set(search, "m_Placeholder", Ui.Txt("Placeholder", search.transform, 0, 0, 900, 100, "", 44, "SEARCH"));
+            Ui.Set(search, "m_TextComponent", Ui.Txt("Text", search.transform, 0, 0, 900, 100, "", 44));
             search.onValueChanged.AddPersistentListener(fi, "OnSearchTextChanged");
             Ui.Set(fi, "searchInputField", search);
             GameObject list = Ui.Img("FriendList", r, -450, 560, 900, 1000).gameObject;
@@ -294,11 +298,14 @@ namespace Player.Scenes
             Ui.Set(fi, "inviteBtn", Ui.Btn("InviteButton", r, 0, -650, 500, 150, fi, "OnInviteBtnClicked", "INVITE"));
         }
 
-        // A scrolled list that adds its items a page at a time (PerformedItemList) under a Content child.
+        // A scrolled list (masked to its view) that adds its items a page at a time (PerformedItemList) under
+        // a Content child that grows with them.
         static PerformedItemList Paged(GameObject view, out Transform content)
         {
             GameObject ct = Ui.Obj("Content", view.transform, 0, 0, Ui.Rt(view).sizeDelta.x, 100);
             Ui.TopLeft(ct);
+            ct.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+            view.AddComponent<Mask>();
             ScrollRect sr = view.AddComponent<ScrollRect>();
             sr.content = Ui.Rt(ct);
             sr.horizontal = false;

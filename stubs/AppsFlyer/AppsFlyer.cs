@@ -1,14 +1,23 @@
 // Stand-in for the AppsFlyer Unity plugin (attribution): keys are kept, events are logged, and the
 // conversion data of this (organic) install is raised on AppsFlyerTrackerCallbacks on a later frame.
+// Like the SDK it keeps its own record of the install in the app's storage: only the first launch
+// on a device reports is_first_launch true.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using MiniJSON;
 using UnityEngine;
 
 public static class AppsFlyer
 {
     static string devKey, appId, gcmProjectNumber;
-    static readonly DateTime installTime = DateTime.UtcNow;
+    static readonly string installFile = Path.Combine(Application.persistentDataPath, "appsflyer-install.txt");
+    static readonly bool firstLaunch = !File.Exists(installFile);
+    static readonly DateTime installTime = firstLaunch ? DateTime.UtcNow
+        : DateTime.Parse(File.ReadAllText(installFile), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+
+    static AppsFlyer() { if (firstLaunch) File.WriteAllText(installFile, installTime.ToString("o")); }
 
 
     static void Report(string text) { Debug.Log("[AppsFlyer] " + text); }
@@ -39,7 +48,7 @@ public static class AppsFlyer
         if (!EngineLoop.NetworkOn) { EngineLoop.Post(Deliver, 25); return; }
         var data = new Dictionary<string, object>
         {
-            { "af_status", "Organic" }, { "af_message", "organic install" }, { "is_first_launch", true },
+            { "af_status", "Organic" }, { "af_message", "organic install" }, { "is_first_launch", firstLaunch },
             { "install_time", installTime.ToString("yyyy-MM-dd HH:mm:ss.fff") }
         };
         string json = Json.Serialize(data);

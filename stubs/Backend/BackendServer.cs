@@ -54,7 +54,22 @@ namespace Backend
             public Task StopAsync(CancellationToken c) { return Task.CompletedTask; }
         }
 
-        public static BackendServer Start(string dataDir, string url = "http://127.0.0.1:0")
+        // Without a URL the server takes the loopback port it had last for this data folder (kept in its
+        // file "port"), so addresses the game saved (the Facebook photo) still answer after a restart;
+        // a free port the first time or when that one is taken.
+        public static BackendServer Start(string dataDir, string url = null)
+        {
+            if (url != null) return Open(dataDir, url);
+            string portFile = Path.Combine(dataDir, "port");
+            int.TryParse(File.Exists(portFile) ? File.ReadAllText(portFile) : "", out int port);
+            BackendServer s;
+            try { s = Open(dataDir, "http://127.0.0.1:" + port); }
+            catch (IOException) when (port != 0) { s = Open(dataDir, "http://127.0.0.1:0"); }
+            File.WriteAllText(portFile, new Uri(s.Url).Port.ToString());
+            return s;
+        }
+
+        static BackendServer Open(string dataDir, string url)
         {
             var uri = new Uri(url);
             IPAddress ip = uri.Host == "localhost" ? IPAddress.Loopback : IPAddress.Parse(uri.Host.Trim('[', ']'));
@@ -71,7 +86,8 @@ namespace Backend
             builder.WebHost.ConfigureKestrel(o => o.Listen(ip, uri.Port));
             s.app = builder.Build();
             s.Routes();
-            s.app.StartAsync().GetAwaiter().GetResult();
+            try { s.app.StartAsync().GetAwaiter().GetResult(); }
+            catch (IOException) { ((IDisposable)s.app).Dispose(); throw; }
             string bound = s.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             s.Url = bound.TrimEnd('/') + "/";
             LogSink("[backend] listening on " + s.Url + " (data " + s.dataDir + ")");
@@ -233,7 +249,10 @@ namespace Backend
                     {
                         var gift = store.Data.Gifts.FirstOrDefault(g => g.Id == id && g.PlayerId == c.Player.Id);
                         if (gift != null && gift.Committed) continue;
-                        if (gift != null) gift.Committed = true;
+                        // The game shows the waiting gifts as one sum and sends it with the last one's id:
+                        // that entry stands for every uncommitted gift of the player up to it.
+                        if (gift != null)
+                            foreach (var g in store.Data.Gifts.Where(x => x.PlayerId == c.Player.Id && !x.Committed && x.Id <= gift.Id)) g.Committed = true;
                     }
                     c.Player.Coins += Int(t, "amount") ?? 0;
                 }

@@ -127,7 +127,8 @@ namespace UnityEngine
         internal static void Enqueue(int kind, Vector2 pos, KeyCode key) { lock (queue) queue.Enqueue(((Kind)kind, pos, key)); }
         internal static void ResetState() { lock (queue) queue.Clear(); held = down = up = false; keyDown = KeyCode.None; mouse = Vector3.zero; }
 
-        // One queued event is applied per frame, so a press, moves and a release are seen in order.
+        // One queued event is applied per frame, so a press, moves and a release are seen in order; the UI
+        // gets them too, as the EventSystem would (a drag on a ScrollRect's view scrolls it).
         internal static void BeginFrame()
         {
             down = up = false;
@@ -136,9 +137,9 @@ namespace UnityEngine
             lock (queue) { if (queue.Count == 0) return; e = queue.Dequeue(); }
             switch (e.kind)
             {
-                case Kind.Press: mouse = e.pos; held = down = true; break;
-                case Kind.Move: mouse = e.pos; break;
-                case Kind.Release: mouse = e.pos; held = false; up = true; break;
+                case Kind.Press: mouse = e.pos; held = down = true; UI.ScrollRect.PointerPress(e.pos); break;
+                case Kind.Move: mouse = e.pos; UI.ScrollRect.PointerDrag(e.pos, false); break;
+                case Kind.Release: mouse = e.pos; held = false; up = true; UI.ScrollRect.PointerDrag(e.pos, true); break;
                 case Kind.Key: keyDown = e.key; break;
             }
         }

@@ -19,7 +19,7 @@ namespace Game.Tests
     public sealed class Device : IDisposable
     {
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        public readonly BackendServer Server;
+        public BackendServer Server { get; private set; }
         public GameSession Session;
 
         public Device() { Server = BackendServer.Start(Path.Combine(DataDir, "backend")); }
@@ -32,12 +32,12 @@ namespace Game.Tests
         {
             Session?.Dispose();
             Session = new GameSession(this, facebookFile, apps);
-            if (toMenu) Session.WaitFor(() => Session.Screen().Contains("PlayButton"), 30);
+            if (toMenu) Session.WaitFor(() => Session.Shows("PlayButton") && !((dynamic)Session.Get("GameManager", "instance")).splash.activeSelf, 30);
             return Session;
         }
 
         // The first run up to the second puzzle's hint tutorial (letter and category hint taken: 20 coins left).
-        public static readonly string[] ToHintTutorial = { "click Tutorial0/PlayButton", "wait 1", "click ContinueButton", "click LevelButton",
+        public static readonly string[] ToHintTutorial = { "wait 1", "click ContinueButton", "wait 4", "click Tutorial0/PlayButton", "wait 1", "click LevelButton",
             "click PuzzleButton", "wait 8", "drag 328,1560 914,1560 328,974 914,974", "wait 10",
             "click Tutorial2/LetterHintButton", "wait 1", "click Tutorial2/CategoryHintButton", "wait 1" };
         // Then GO and UP finish the second puzzle and pay the 500-coin tutorial bonus (520 coins, on puzzle 3).
@@ -64,6 +64,16 @@ namespace Game.Tests
         }
 
         public int Balance(string token) => (int)ServerPlayer(token)["Coins"];
+
+        /// <summary>Changes the store while the server is stopped, then starts it again (at the same address).</summary>
+        public void EditStore(Action<JsonNode> edit)
+        {
+            Server.Dispose();
+            JsonNode store = Store();
+            edit(store);
+            File.WriteAllText(Path.Combine(DataDir, "backend", "store.json"), store.ToJsonString());
+            Server = BackendServer.Start(Path.Combine(DataDir, "backend"));
+        }
 
         public void Dispose() { Session?.Dispose(); Server.Dispose(); }
     }
@@ -98,6 +108,7 @@ namespace Game.Tests
             host = player.GetType("Player.GameHost");
             Set("UnityEngine.EngineLoop", "LogSink", (Action<string>)(s => { lock (Log) Log.AppendLine(s); }));
             Set("UnityEngine.EngineLoop", "Seed", 7);
+            host.GetField("Out").SetValue(null, new StringWriter(Log));
             object options = Activator.CreateInstance(player.GetType("Player.HostOptions"));
             SetMember(options, "DataDir", Path.Combine(device.DataDir, "game"));
             SetMember(options, "ServerUrl", device.Server.Url);

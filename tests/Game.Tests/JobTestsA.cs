@@ -70,15 +70,28 @@ namespace Game.Tests
             Assert.Equal(10, (int)Comp(game, "LevelItem(Clone)[0]", "LevelItem").progressBar.Puzzle);
             Assert.Equal(0, (int)Comp(game, "LevelItem(Clone)[1]", "LevelItem").progressBar.Puzzle);
 
-            game.Do("click LevelItem(Clone)[0]", "wait 1");
-            Assert.Equal(10, (int)((dynamic)game.Get("GameManager", "instance")).getListItemCount(0));
-            for (int k = 0; k < 8; k++) Assert.True((bool)Comp(game, $"PuzzleItem(Clone)[{k}]", "PuzzleItem").checkImage.enabled);
+            // Dragging up scrolls the list (its rows are reused, so items are found by their names) to
+            // later, locked levels; dragging down brings the first ones back.
+            for (int i = 0; i < 3; i++) game.Do("drag 621,400 621,1100 621,1800");
+            Assert.Contains(ItemShowing(game, "Boat") + " (276,1348) not-interactable", game.Screen());  // level 13
+            for (int i = 0; i < 3; i++) game.Do("drag 621,1800 621,1100 621,400");
+            Assert.Contains(ItemShowing(game, "Stone Tools") + " (866,1446) interactable", game.Screen());
 
-            game.Do("click BackButton", "wait 1", "click LevelItem(Clone)[1]", "wait 1");
+            game.Do("click " + ItemShowing(game, "Fire"), "wait 1");
+            Assert.Equal(10, (int)((dynamic)game.Get("GameManager", "instance")).getListItemCount(0));
+            s = game.Screen();
+            for (int k = 0; k < 6; k++) Assert.Contains($"image  PuzzleItem(Clone)[{k}]/Check ", s);   // the ones on the screen
+            game.Do("drag 621,300 621,1000 621,1500");  // puzzles 7 to 10 come up from below the screen's edge
+            game.Do("click " + ItemShowing(game, "Puzzle 9"), "wait 3");
+            Assert.Contains("GamePuzzleText (721,2098) \"Puzzle 9\"", game.Screen());
+            game.Do("key Escape", "wait 1", "click ConfirmButton", "wait 1");
+
+            game.Do("click BackButton", "wait 1");
+            game.Do("click " + ItemShowing(game, "Stone Tools"), "wait 1");
             s = game.Screen();
             Assert.Contains("PuzzleItem(Clone)[0] (274,1530) interactable", s);
             Assert.Contains("PuzzleItem(Clone)[1] (866,1530) not-interactable", s);
-            Assert.False((bool)Comp(game, "PuzzleItem(Clone)[0]", "PuzzleItem").checkImage.enabled);
+            Assert.DoesNotContain("/Check ", s);
             Assert.Contains("PuzzleItem(Clone)[0]/Letters/PuzzleLetter(Clone)[0] (138,1672) \"R\"", s);  // DEER's letters
 
             game.Do("click BackButton", "wait 1", "click BackButton", "wait 1");
@@ -144,9 +157,9 @@ namespace Game.Tests
             using var device = new Device();
             var game = device.Start();
             dynamic gm = game.Get("GameManager", "instance");
-            Assert.True((bool)gm.hand.activeInHierarchy);
+            Assert.Contains("image  Hand ", game.Screen());
             Assert.Contains("Tutorial0/PlayButton", game.Screen());
-            game.Do("click Tutorial0/PlayButton", "wait 1", "click ContinueButton");
+            game.Do("wait 1", "click ContinueButton", "wait 4", "click Tutorial0/PlayButton", "wait 1");
             Assert.Contains("button LevelButton", game.Screen());
             Assert.True((bool)gm.hand.activeInHierarchy);
             game.Do("click LevelButton");
@@ -200,7 +213,7 @@ namespace Game.Tests
             Assert.Equal(470, device.Balance(game.Token));
 
             game = device.Start();
-            game.Do("wait 3", "click CollectButton", "wait 3", "click MainMenu/PlayButton", "click LevelItem(Clone)[0]",
+            game.Do("wait 3", "click CollectButton", "wait 5", "click MainMenu/PlayButton", "click LevelItem(Clone)[0]",
                 "click PuzzleItem(Clone)[2]", "wait 3");
             string s = game.Screen();
             Assert.Contains("HintLetterText (325,444) \"L\"", s);
@@ -217,7 +230,7 @@ namespace Game.Tests
             game.Do(Device.ToHintTutorial).Do("drag 328,1560 914,1560", "wait 2");
             string s = game.Screen();
             Assert.Contains("BlankLetter(Clone)[1]/LetterText (424,444) \"O\"", s);
-            Assert.Equal(2, Count(s, "Letter(Clone)[") - Count(s, "BlankLetter(Clone)["));
+            Assert.Equal(2, Count(s, "text   Letter(Clone)["));
             Assert.Contains("UndoButton (471,104) interactable", s);
 
             game.Do("click UndoButton", "wait 2");
@@ -238,12 +251,13 @@ namespace Game.Tests
             var game = device.PlayTutorials();
             game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 50);  // skip ahead: levels 1-5 solved
             game = device.Start();
-            game.Do("wait 3", "click CollectButton", "wait 3", "click RatingPanel/CloseButton", "wait 1", "click MainMenu/PlayButton", "wait 1");
+            game.Do("wait 3", "click RatingPanel/CloseButton", "wait 1", "click CollectButton", "wait 5", "click MainMenu/PlayButton", "wait 1");
             game.Do("click " + ItemShowing(game, "Rope"), "click PuzzleItem(Clone)[1]", "wait 3");
             Spell(game, "ME");
             game.Wait(2);
             Assert.Contains("UndoButton (471,104) interactable", game.Screen());
             Assert.Contains("ViewButton (771,104) not-interactable", game.Screen());  // level 5
+            Assert.DoesNotContain("Inventing", game.Screen());                        // the header's puzzle logo instead
             game.Do("key Escape", "wait 1", "click ConfirmButton", "wait 1", "click BackButton", "wait 1");
             game.Do("click " + ItemShowing(game, "Bow and Arrow"), "click PuzzleItem(Clone)[0]", "wait 3");
             Solve(game, "LAMP");
@@ -303,8 +317,8 @@ namespace Game.Tests
             game.Do(Device.ToHintTutorial).Do(Device.EndTutorial);
 
             game.Do("click MenuButton", "wait 1");
-            string s = game.Screen();
-            Assert.Contains("MenuPanel/UserName (824,1784) \"" + ((string)game.Get("FacebookManager", "Name")).Replace("_", " ") + "\"", s);
+            string s = game.Screen(), name = "MenuPanel/UserName (824,1784) \"" + ((string)game.Get("FacebookManager", "Name")).Replace("_", " ") + "\"";
+            Assert.Contains(name, s);
             Assert.Contains("FacebookLoginButton/Label (824,1684) \"Log in with Facebook\"", s);
             Assert.Contains("button UserAvatar", s);
             Assert.Equal(((dynamic)game.Get("MenuPanel", "instance")).userAvatar.PhotoUrl, (string)game.Call("User", "GetPhotoUrl"));
@@ -322,11 +336,12 @@ namespace Game.Tests
             Assert.Equal(sounds, Count(game.Log.ToString(), "[AndroidNativeAudio] play"));
 
             game = device.Start();
-            game.Do("wait 3", "click CollectButton", "wait 3", "click MenuButton", "wait 1");
+            game.Do("wait 3", "click CollectButton", "wait 5", "click MenuButton", "wait 1");
             s = game.Screen();
             Assert.Contains("SoundButton/Switch/Off/State (1054,774) \"OFF\"", s);
             Assert.Contains("NotificationButton/Switch/Off/State (1054,624) \"OFF\"", s);
             Assert.Contains("[OneSignal] SetSubscription False", game.Log.ToString());
+            Assert.Contains(name, s);   // the guest name is the same after a restart
         }
 
         [Fact]
@@ -338,7 +353,7 @@ namespace Game.Tests
             Assert.Contains("Whatsapp is not installed on this device.", game.Screen());
 
             game = device.Start(apps: "com.whatsapp,com.twitter.android");
-            game.Do("wait 3", "click CollectButton", "wait 3", "click MenuButton", "wait 1");
+            game.Do("wait 3", "click CollectButton", "wait 5", "click MenuButton", "wait 1");
             var urls = (List<string>)game.Get("UnityEngine.EngineLoop", "OpenedUrls");
             game.Do("click ContactButton", "wait 1");
             Assert.StartsWith("mailto:support@studio.example?subject=Word%20Craft%20Inventions", urls.Last());
@@ -360,7 +375,7 @@ namespace Game.Tests
         {
             using var device = new Device();
             var game = device.Start();
-            game.Do("wait 2", "click ContinueButton", "wait 3", "click HintsButton", "wait 2");
+            game.Do("wait 2", "click ContinueButton", "wait 4", "click HintsButton", "wait 2");
             Assert.Equal(70, game.Coins);
             string s = game.Screen();
             Assert.Contains("ProductRow(Clone)[0]/ProductText (541,1634) \"500 Coins\"", s);
@@ -368,6 +383,11 @@ namespace Game.Tests
             Assert.Contains("ProductRow(Clone)[1]/BonusText (541,1324) \"+200 bonus coins\"", s);
             Assert.Contains("ProductRow(Clone)[3]/PriceText (951,894) \"$9.99\"", s);
             Assert.Contains("ProductRow(Clone)[3]/DealImage/DealText (951,989) \"Best deal\"", s);
+            game.Do("click HintsButton", "wait 2");   // under the open store's backdrop: the tap closes the store
+            Assert.Contains("touched Backdrop instead of HintsButton", game.Log.ToString());
+            Assert.DoesNotContain("ProductRow", game.Screen());
+            game.Do("click HintsButton", "wait 2");
+            Assert.Equal(4, Regex.Matches(game.Screen(), "/ProductText ").Count);
 
             game.Do("click ProductRow(Clone)[0]");
             Assert.Contains("LoadingScreen/LoadingText", game.Screen());
@@ -429,7 +449,7 @@ namespace Game.Tests
             Assert.Equal(game.Coins, device.Balance(game.Token));
             game.Do("click SpinWheelPanel/SpinButton", "wait 1");
             Assert.Contains("MessageDialog/Title (621,1354) \"Not enough coins\"", game.Screen());
-            game.Do("click CancelButton", "wait 1", "click Backdrop", "wait 1");
+            game.Do("click CancelButton", "wait 1", "click SpinWheelPanel/CloseButton", "wait 1");
             Assert.DoesNotContain("SpinWheelPanel/Title", game.Screen());
         }
     }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -50,6 +51,18 @@ namespace Game.Tests
             game.Wait(3);
             Assert.False(game.Shows("CollectButton")); // claimed today: not offered again
             Assert.Equal(540, game.Coins);
+
+            // A day later (the claim moved back a day): the collected day is checked, the next is today's.
+            device.EditStore(store => store["Players"].AsArray().First(p => (int)p["Id"] == (int)player["Id"])["DailyLast"] =
+                DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd"));
+            game = device.Start();
+            game.WaitFor(() => game.Shows("CollectButton"));
+            game.Do("wait 1");
+            screen = game.Screen();
+            Assert.Contains("image  Day0 (201,1164) 190x400 \"past day\"", screen);
+            Assert.Contains("image  Day0/Check (201,1184) 100x100 \"check\"", screen);
+            Assert.Contains("image  Day1 (411,1164) 190x400 \"today\"", screen);
+            Assert.DoesNotContain("Day1/Check", screen);
         }
 
         [Fact]
@@ -76,7 +89,7 @@ namespace Game.Tests
             using var device = new Device();
             var game = device.Start();
             game.WaitFor(() => game.Shows("ContinueButton"));
-            game.Do("wait 1");
+            game.Do("wait 4"); // the splash overlay is gone
             Assert.Contains("CoinsText (621,984) \"+20 COINS\"", game.Screen());
             Assert.True(game.Shows("A gift for you!"));
             string token = game.Token;
@@ -91,12 +104,36 @@ namespace Game.Tests
             Assert.Equal(70, device.Balance(token));
             var gift = device.Store()["Gifts"].AsArray().Single();
             Assert.True((bool)gift["Committed"]);
+            Assert.Contains("\"is_first_launch\":true", game.Log.ToString());
+
+            // Gifts of 30 and 45 put in the store of the stopped server: one sum, sent with the last id, commits both.
+            string url = device.Server.Url;
+            device.EditStore(store =>
+            {
+                foreach (int amount in new[] { 30, 45 })
+                {
+                    store["Gifts"].AsArray().Add(new JsonObject { ["Id"] = (int)store["NextId"], ["PlayerId"] = (int)gift["PlayerId"],
+                        ["Name"] = "gift", ["Amount"] = amount, ["Reason"] = "gift", ["Committed"] = false });
+                    store["NextId"] = (int)store["NextId"] + 1;
+                }
+            });
+            Assert.Equal(url, device.Server.Url);
+            game = device.Start();
+            game.WaitFor(() => game.Shows("ContinueButton"));
+            game.Do("wait 4");
+            Assert.Contains("CoinsText (621,984) \"+75 COINS\"", game.Screen());
+            Assert.Contains("\"is_first_launch\":false", game.Log.ToString());
+            game.Do("click ContinueButton");
+            game.WaitFor(() => game.Coins == 145);
+            game.WaitFor(() => Pending(game).Count == 0, 6);
+            Assert.Equal(145, device.Balance(token));
+            Assert.All(device.Store()["Gifts"].AsArray(), g => Assert.True((bool)g["Committed"]));
 
             game = device.Start();
             game.Wait(5);
             Assert.False(game.Shows("ContinueButton")); // not offered again
-            Assert.Equal(70, game.Coins);
-            Assert.Equal(70, device.Balance(token));
+            Assert.Equal(145, game.Coins);
+            Assert.Equal(145, device.Balance(token));
         }
 
         [Fact]
@@ -114,7 +151,7 @@ namespace Game.Tests
 
             game.Do("click MainMenu/PlayButton", "wait 1", "click LevelItem(Clone)[0]", "wait 1");
             screen = game.Screen();
-            Assert.Contains("PuzzleItem(Clone)[0]/PuzzleText (275,1844) \"Rätsel 1\"", screen);
+            Assert.Contains("PuzzleItem(Clone)[0]/PuzzleText (275,1764) \"Rätsel 1\"", screen);
             Assert.Contains("PuzzleItem(Clone)[0]/Letters/PuzzleLetter(Clone)[1] (413,1672) \"A\"", screen);
             Assert.Contains("button PuzzleItem(Clone)[1] (866,1530) not-interactable", screen); // German starts anew
             Assert.Equal(2, game.Pref("puzzleProgressEnglish"));
@@ -182,18 +219,17 @@ namespace Game.Tests
             var game = device.PlayTutorials();
             game.Do("click MenuButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
             Assert.True(game.Shows("\"Invite 5 friends and win 100 coins!\""));
-            Assert.True(game.Shows("FriendItem(Clone)[11]/NameText (621,74) \"Can\""));
+            Assert.True(game.Shows("FriendItem(Clone)[0]/NameText (621,1504) \"Emma\""));
 
-            object window = game.T("FBInviteWindow").GetField("instance").GetValue(null);
-            object invitation = window.GetType().GetField("fbInvitation").GetValue(window);
-            object search = invitation.GetType().GetField("searchInputField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(invitation);
-            void Type(string text) { search.GetType().GetProperty("text").SetValue(search, text); game.Do("wait 1"); }
-            Type("li");
-            Assert.True(game.Shows("\"Liam\"") && game.Shows("\"Elif\"") && game.Shows("\"Oliver\""));
-            Assert.False(game.Shows("\"Emma\""));
-            Type("");
+            game.Do("type SearchField li", "wait 1");
+            Assert.True(game.Shows("SearchField/Text (621,1654) \"li\""));
+            Assert.Equal(new[] { "Liam", "Elif", "Oliver" }, Regex.Matches(game.Screen(), @"NameText \(\d+,\d+\) ""(\w+)""").Select(m => m.Groups[1].Value));
+            game.Do("click FriendItem(Clone)[0]", "type SearchField zzz", "wait 1");   // Liam, found by the search
+            Assert.False(game.Shows("NameText"));
+            game.Do("type SearchField", "wait 1");
+            Assert.True(game.Shows("\"Emma\"") && game.Shows("\"Lucas\""));
 
-            game.Do("click FriendItem(Clone)[0]", "click FriendItem(Clone)[1]", "click FriendItem(Clone)[2]",
+            game.Do("click FriendItem(Clone)[0]", "click FriendItem(Clone)[2]",
                 "click FriendItem(Clone)[3]", "click FriendItem(Clone)[4]", "click Ready/InviteButton", "wait 8");
             Assert.Contains("AppRequest", game.Log.ToString());
             Assert.Equal(620, game.Coins);
@@ -248,6 +284,19 @@ namespace Game.Tests
             Assert.True(game.Shows("toggle AvatarItem(Clone)[2] (733,1494) on"));
             Assert.True(game.Shows("toggle AvatarItem(Clone)[0] (281,1494) off"));
             Assert.Equal("Avatar2", Pref(game, "photo_url"));
+            Assert.True(game.Shows("image  UserAvatar/Picture (344,1744) 200x200 \"Avatar2\""));
+
+            // The Facebook photo is saved as the server's URL: a new server on the same data keeps that address.
+            game.Do("click AvatarSelection/CloseButton", "wait 1", "click FacebookLoginButton", "wait 3",
+                "click UserAvatar", "wait 1", "click AvatarItem(Clone)[0]", "wait 1", "click AvatarSelection/CloseButton", "wait 1");
+            Assert.StartsWith(device.Server.Url + "graph/", Pref(game, "photo_url"));
+            string url = device.Server.Url;
+            device.EditStore(store => { });   // the server restarts on its data folder
+            Assert.Equal(url, device.Server.Url);
+            game = device.Start();
+            game.Do("wait 3", "click MenuButton", "wait 1", "click UserAvatar", "wait 1");
+            Assert.True(game.Shows("toggle AvatarItem(Clone)[0] (281,1494) on"));
+            Assert.True(game.Shows("image  UserAvatar/Picture (344,1744) 200x200 \"picture 128x128\"")); // the photo downloaded
         }
 
         [Fact]
@@ -291,7 +340,7 @@ namespace Game.Tests
             string token = game.Token;
             game.Do("network off", "wait 5", "click MenuButton", "wait 1", "click StoreButton", "wait 1");
             Assert.True(game.Shows("\"Connection problem\""));
-            game.Do("click CancelButton", "click CloseMenuPanel", "wait 1",
+            game.Do("click CancelButton", "wait 1", "click CloseMenuPanel", "wait 1",
                 "click Board/LetterHintButton", "wait 1", Lion, "wait 10");
             Assert.Equal(495, game.Coins);
             Assert.Equal(3, game.Pref("puzzleProgressEnglish"));
@@ -306,26 +355,6 @@ namespace Game.Tests
         }
 
         static int CountOf(string s, string what) => (s.Length - s.Replace(what, "").Length) / what.Length;
-
-        [Fact]
-        public void Job22_HintsCategoriesAndPreferences_SurviveRestart()
-        {
-            using var device = new Device();
-            var game = device.PlayTutorials();
-            game.Do("click Board/LetterHintButton", "wait 1", "click Board/CategoryHintButton", "wait 1",
-                "click MenuButton", "wait 1", "click SoundButton", "click NotificationButton", "wait 1");
-
-            game = device.Start();
-            game.Do("wait 3", "click CollectButton", "wait 6", "click MenuButton", "wait 1");
-            Assert.True(game.Shows("SoundButton/Switch/Off/State"));
-            Assert.True(game.Shows("NotificationButton/Switch/Off/State"));
-            Assert.Equal(0, game.Pref("sound"));
-            Assert.Equal(0, game.Pref("notification"));
-            game.Do("click CloseMenuPanel", "wait 1", "click MainMenu/PlayButton", "wait 1",
-                "click LevelItem(Clone)[0]", "wait 1", "click PuzzleItem(Clone)[2]", "wait 3");
-            Assert.True(game.Shows("BlankLetter(Clone)[0]/HintLetterText (325,444) \"L\""));
-            Assert.True(game.Shows("BlankWord(Clone)/CategoryText (622,312) \"Animal\""));
-        }
 
         [Fact]
         public void Job22_PendingTransactionsAndWheelLayout_SurviveOfflineRestart()

@@ -31,22 +31,16 @@ namespace Game.Tests
         static object Comp(object go, string type, GameSession g) =>
             go.GetType().GetMethods().First(m => m.Name == "GetComponent" && m.IsGenericMethod).MakeGenericMethod(g.T(type)).Invoke(go, null);
 
-        // First level's puzzle k on a fresh device whose progress is set to `progress` (past the tutorials);
-        // restarting adds the daily reward, for 90 coins in all.
-        static GameSession Board(Device d, int k, int progress = 5, bool restart = false)
+        // First level's puzzle k on a device past the tutorials (see Menu).
+        static GameSession Board(Device d, int k, int progress = 5)
         {
             var g = Menu(d, progress);
-            if (restart)
-            {
-                g = d.Start();
-                g.WaitFor(() => g.Shows("CollectButton"), 10);
-                g.Do("click CollectButton", "wait 3", "click ContinueButton", "wait 3");
-            }
             g.Do("click MainMenu/PlayButton", "click LevelItem(Clone)[0]", "click PuzzleItem(Clone)[" + k + "]", "wait 2");
             return g;
         }
 
-        // The main screen of a fresh device past the tutorials, the welcome gift taken and synced (70 coins).
+        // The main screen of a device past the tutorials (the preferences they leave, then a restart), the
+        // welcome gift and the daily reward taken and synced (90 coins).
         static GameSession Menu(Device d, int progress = 0)
         {
             var g = d.Start();
@@ -54,6 +48,9 @@ namespace Game.Tests
             g.Call("UnityEngine.PlayerPrefs", "SetInt", "tutorial2", 1);
             g.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", progress);
             g.Do("click ContinueButton", "wait 6");
+            g = d.Start();
+            g.WaitFor(() => g.Shows("CollectButton"), 10);
+            g.Do("click CollectButton", "wait 6");
             return g;
         }
 
@@ -111,7 +108,7 @@ namespace Game.Tests
         public void Hints_LetterGoesToTheLeastHintedWord_CategoryToTheFirstHidden_StoreWhenUnder25()
         {
             using var device = new Device();
-            var game = Board(device, 1, restart: true);
+            var game = Board(device, 1);
             int coins = game.Coins;
             Assert.True(coins >= 75 && coins < 100, "coins " + coins);
             object save = F(game.Get("GameManager", "instance"), "saveData");
@@ -208,7 +205,7 @@ namespace Game.Tests
             for (float sum = weights[0]; roll > sum; sum += weights[++slot]) { }
             Assert.Equal(slot, (int)F(wheel, "pickedSlot"));
             Assert.Contains(pays[slot] + " coins", (string)F(F(wheel, "spinText"), "text"));
-            game.WaitFor(() => game.Coins == 70 + pays[slot], 10);
+            game.WaitFor(() => game.Coins == 90 + pays[slot], 10);
             Assert.Equal(0, (int)game.Get("User", "spinChance"));
         }
 
@@ -232,12 +229,17 @@ namespace Game.Tests
             game.WaitFor(() => queue.Count == 0, 10);
             Assert.Equal(30, device.Balance(token));
 
+            string secret = (string)game.Get("User", "device_secret");
             game.Set("User", "device_secret", "not-the-secret");   // the server refuses the next sync
             game.Call("User", "AddTransactionData", Reason("LETTER"), "coin", -25);
             game.Wait(6);
             Assert.Contains("Sync error!", game.Log.ToString());
             Assert.Single(queue);
             Assert.Equal((5, 30), (game.Coins, device.Balance(token)));
+
+            game.Set("User", "device_secret", secret);   // the next round sends the kept entry
+            game.WaitFor(() => queue.Count == 0, 10);
+            Assert.Equal((5, 5), (game.Coins, device.Balance(token)));
         }
 
         [Fact]

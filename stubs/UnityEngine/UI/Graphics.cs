@@ -29,7 +29,10 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
         [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Type m_Type;
         [NonSerialized] private Sprite m_OverrideSprite;
         [SerializeField] private float m_FillAmount = 1f;
 
@@ -40,6 +43,7 @@ namespace UnityEngine.UI
             get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
             set { m_OverrideSprite = value; }
         }
+        public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 
         // The shown sprite's pixel size becomes the RectTransform's size (1 canvas unit per pixel).

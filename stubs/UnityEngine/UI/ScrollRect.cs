@@ -1,7 +1,9 @@
 // Stand-in for Unity's ScrollRect (UnityEngine.UI). The view is this object's RectTransform and the
 // content its child; the normalized positions place the content's rect against the view's rect as
-// Unity's do, and onValueChanged is raised on the frame after the content moves or is resized (and
-// once after enabling). Touch dragging is not simulated.
+// Unity's do, and onValueChanged is raised at the next Update after the content moves or is resized
+// (and once after enabling). A touch drag reaches it as Unity's EventSystem sends it (Input calls
+// PointerPress and PointerDrag): the content follows the finger on the allowed axes, within its ends
+// (MovementType Clamped); no inertia or elastic effects.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -21,6 +23,9 @@ namespace UnityEngine.UI
         [NonSerialized] private Vector3 m_PrevPosition;
         [NonSerialized] private Vector2 m_PrevContentSize;
         [NonSerialized] private Vector2 m_PrevViewSize;
+        [NonSerialized] private Vector2 m_PointerStart;
+        [NonSerialized] private Vector3 m_ContentStart;
+        private static ScrollRect s_Dragged;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
@@ -72,6 +77,56 @@ namespace UnityEngine.UI
             Vector3 p = m_Content.localPosition;
             if (axis == 0) p.x += newMin - cMin; else p.y += newMin - cMin;
             m_Content.localPosition = p;
+        }
+
+        // At the press the drag goes to the nearest object from the topmost raycast target upward that
+        // handles drags: a ScrollRect drags its content; an EventTrigger, Slider or InputField keeps it.
+        internal static void PointerPress(Vector2 screen)
+        {
+            s_Dragged = null;
+            Graphic hit = EngineLoop.RaycastUI(screen);
+            for (Transform t = hit == null ? null : hit.transform; t != null; t = t.parent)
+                foreach (MonoBehaviour c in t.GetComponents<MonoBehaviour>())
+                    if ((c is ScrollRect || c is EventTrigger || c is Slider || c is InputField) && c.isActiveAndEnabled)
+                    {
+                        ScrollRect s = c as ScrollRect;
+                        if (s != null && s.m_Content != null)
+                        {
+                            s.m_PointerStart = s.Local(screen);
+                            s.m_ContentStart = s.m_Content.localPosition;
+                            s_Dragged = s;
+                        }
+                        return;
+                    }
+        }
+
+        // The content moves by the finger's way since the press (in the view's units), clamped.
+        internal static void PointerDrag(Vector2 screen, bool release)
+        {
+            ScrollRect s = s_Dragged;
+            if (release) s_Dragged = null;
+            if (s == null || !s.IsActive() || s.m_Content == null) return;
+            Vector2 d = s.Local(screen) - s.m_PointerStart;
+            Vector3 p = s.m_Content.localPosition;
+            if (s.m_Horizontal) p.x = s.Clamp(0, s.m_ContentStart.x + d.x);
+            if (s.m_Vertical) p.y = s.Clamp(1, s.m_ContentStart.y + d.y);
+            s.m_Content.localPosition = p;
+        }
+
+        private Vector2 Local(Vector2 screen)
+        {
+            return transform.InverseTransformPoint(new Vector3(screen.x - Screen.width / 2f, screen.y - Screen.height / 2f, 0f));
+        }
+
+        // The content's position on an axis kept within its ends, as Clamped movement keeps it: content
+        // shorter than the view counts as view-sized about its pivot.
+        private float Clamp(int axis, float pos)
+        {
+            Bounds(axis, out float cMin, out float cSize, out float vMin, out float vSize);
+            float excess = Mathf.Max(0f, vSize - cSize);
+            float min = cMin - (axis == 0 ? m_Content.localPosition.x : m_Content.localPosition.y)
+                - excess * (axis == 0 ? m_Content.pivot.x : m_Content.pivot.y);
+            return Mathf.Clamp(pos, vMin + vSize - cSize - excess - min, vMin - min);
         }
 
         protected override void OnEnable() { base.OnEnable(); m_HasPrev = false; }

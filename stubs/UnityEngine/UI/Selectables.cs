@@ -157,6 +157,8 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] private string m_Text = "";
+        [SerializeField] private Text m_TextComponent;
+        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public OnChangeEvent onValueChanged
@@ -165,7 +167,8 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        // Setting a different text raises onValueChanged.
+        // Setting a different text shows it in the text component (the placeholder only while it is
+        // empty) and raises onValueChanged.
         public string text
         {
             get { return m_Text ?? ""; }
@@ -174,6 +177,8 @@ namespace UnityEngine.UI
                 string v = value ?? "";
                 if (v == (m_Text ?? "")) return;
                 m_Text = v;
+                if (m_TextComponent != null) m_TextComponent.text = v;
+                if (m_Placeholder != null) m_Placeholder.enabled = v.Length == 0;
                 onValueChanged.Invoke(m_Text);
             }
         }

@@ -33,5 +33,17 @@ namespace Common.Extensions.String
 			return Regex.Replace (value, @"\\u(?<Value>[a-fA-F0-9]{4})",
 				m => ((char)int.Parse (m.Groups ["Value"].Value, NumberStyles.HexNumber)).ToString ());
 		}
+
+		/// <summary>
+		/// A hash of the characters that is the same in every run (string.GetHashCode changes from run to
+		/// run), never negative.
+		/// </summary>
+		public static int GetStableHashCode (this string value)
+		{
+			int hash = 0;
+			foreach (char c in value)
+				hash = unchecked (hash * 31 + c);
+			return hash & int.MaxValue;
+		}
 	}
 }
