@@ -201,12 +201,10 @@ namespace Player
                 }
                 else if (et != null && et.enabled)
                     sb.Append("touch  ").Append(line).Append(" interactable\n");
-                else if (g is Image img && img.color.a > 0.01f)
+                else if (g is Image img && img.color.a > 0.01f && Size(rt).x >= 1 && Size(rt).y >= 1)
                 {
-                    Vector3 s = t.lossyScale;
-                    sb.Append("image  ").Append(line).Append(' ').Append(Mathf.RoundToInt(rt.rect.width * Mathf.Abs(s.x))).Append('x')
-                      .Append(Mathf.RoundToInt(rt.rect.height * Mathf.Abs(s.y))).Append(" \"")
-                      .Append(Art(img.overrideSprite)).Append('"');
+                    sb.Append("image  ").Append(line).Append(' ').Append((int)Size(rt).x).Append('x').Append((int)Size(rt).y)
+                      .Append(" \"").Append(Art(img.overrideSprite)).Append('"');
                     Color c = img.color;
                     if (c != Color.white) sb.Append(" colour ").Append(string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.00", CultureInfo.InvariantCulture))));
                     if (img.type == Image.Type.Filled) sb.Append(" fill ").Append(img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
@@ -214,6 +212,13 @@ namespace Player
                 }
             }
             foreach (Transform c in t) Walk(c.gameObject, sb, paths, clip);
+        }
+
+        // Its size on the screen, in whole pixels.
+        static Vector2 Size(RectTransform rt)
+        {
+            Vector3 s = rt.lossyScale;
+            return new Vector2(Mathf.RoundToInt(rt.rect.width * Mathf.Abs(s.x)), Mathf.RoundToInt(rt.rect.height * Mathf.Abs(s.y)));
         }
 
         // What a sprite shows: its picture's name (a bundled avatar), else its own (the player's blank art),
