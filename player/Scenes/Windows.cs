@@ -108,7 +108,10 @@ namespace Player.Scenes
 
             gm.tutorial1GO = Ui.Img("Tutorial1", c, 0, 0, 1242, 2208, false).gameObject;
             gm.tutorial1GO.AddComponent<Animator>();
+            // Its look and its hiding (DestroyTutorial1) come from an animation controller that is not in
+            // the project: here it is blank and takes no touches.
             gm.tutorial1GO.GetComponent<Image>().raycastTarget = false;
+            gm.tutorial1GO.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 
             GameObject t2 = gm.tutorial2GO = Ui.Obj("Tutorial2", c, 0, 0, 1242, 2208);
             Tutorial2 tut2 = t2.AddComponent<Tutorial2>();

@@ -14,8 +14,10 @@ namespace UnityEngine
 
         // The topmost shown Graphic at a screen point whose raycastTarget is on, as the GraphicRaycaster
         // finds it: later in the hierarchy is drawn over earlier; an enabled Mask clips what it holds.
+        // Nothing is hit off the screen.
         public static Graphic RaycastUI(Vector2 screen)
         {
+            if (screen.x < 0f || screen.x > Screen.width || screen.y < 0f || screen.y > Screen.height) return null;
             Vector3 world = new Vector3(screen.x - Screen.width / 2f, screen.y - Screen.height / 2f, 0f);
             Graphic top = null;
             foreach (GameObject root in roots.ToArray()) Hit(root.transform, world, ref top);
