@@ -201,9 +201,9 @@ namespace Player
                 }
                 else if (et != null && et.enabled)
                     sb.Append("touch  ").Append(line).Append(" interactable\n");
-                else if (g is Image img && img.color.a > 0.01f && Size(rt).x >= 1 && Size(rt).y >= 1)
+                else if (g is Image img && img.color.a > 0.01f && Size(rt) is Vector2 size && size.x >= 1 && size.y >= 1)
                 {
-                    sb.Append("image  ").Append(line).Append(' ').Append((int)Size(rt).x).Append('x').Append((int)Size(rt).y)
+                    sb.Append("image  ").Append(line).Append(' ').Append((int)size.x).Append('x').Append((int)size.y)
                       .Append(" \"").Append(Art(img.overrideSprite)).Append('"');
                     Color c = img.color;
                     if (c != Color.white) sb.Append(" colour ").Append(string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.00", CultureInfo.InvariantCulture))));
@@ -235,8 +235,7 @@ namespace Player
         // Screen pixels of the rect's centre (screen (0,0) is the bottom-left corner).
         static Vector2 Pos(Transform t, RectTransform rt)
         {
-            Vector3 p = rt != null ? t.TransformPoint(new Vector3(rt.rect.x + rt.rect.width / 2f, rt.rect.y + rt.rect.height / 2f, 0f)) : t.position;
-            return new Vector2(p.x + 621f, p.y + 1104f);
+            return Screen(rt != null ? t.TransformPoint(new Vector3(rt.rect.x + rt.rect.width / 2f, rt.rect.y + rt.rect.height / 2f, 0f)) : t.position);
         }
 
         static string Show(Vector2 p) { return "(" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y) + ")"; }

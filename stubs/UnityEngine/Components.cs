@@ -22,7 +22,8 @@ namespace UnityEngine
         }
 
         // Screen pixels to canvas units around the screen centre.
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, 0f); }
+        public Vector3 ScreenToWorldPoint(Vector3 p) { return ToWorld(p); }
+        internal static Vector3 ToWorld(Vector2 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, 0f); }
     }
 
     public class Collider2D : Behaviour

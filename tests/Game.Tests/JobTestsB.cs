@@ -89,7 +89,7 @@ namespace Game.Tests
             using var device = new Device();
             var game = device.Start();
             game.WaitFor(() => game.Shows("ContinueButton"));
-            game.Do("wait 4"); // the splash overlay is gone
+            game.Do("wait 4");
             Assert.Contains("CoinsText (621,984) \"+20 COINS\"", game.Screen());
             Assert.True(game.Shows("A gift for you!"));
             string token = game.Token;

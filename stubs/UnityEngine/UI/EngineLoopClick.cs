@@ -18,7 +18,7 @@ namespace UnityEngine
         public static Graphic RaycastUI(Vector2 screen)
         {
             if (screen.x < 0f || screen.x > Screen.width || screen.y < 0f || screen.y > Screen.height) return null;
-            Vector3 world = new Vector3(screen.x - Screen.width / 2f, screen.y - Screen.height / 2f, 0f);
+            Vector3 world = Camera.ToWorld(screen);
             Graphic top = null;
             foreach (GameObject root in roots.ToArray()) Hit(root.transform, world, ref top);
             return top;

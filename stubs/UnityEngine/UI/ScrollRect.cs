@@ -115,7 +115,7 @@ namespace UnityEngine.UI
 
         private Vector2 Local(Vector2 screen)
         {
-            return transform.InverseTransformPoint(new Vector3(screen.x - Screen.width / 2f, screen.y - Screen.height / 2f, 0f));
+            return transform.InverseTransformPoint(Camera.ToWorld(screen));
         }
 
         // The content's position on an axis kept within its ends, as Clamped movement keeps it: content
