@@ -61,8 +61,10 @@ namespace Player
             EngineLoop.RunFrame();
         }
 
+        // The program ends (or starts the game anew): the game hears that it quits, the server stops.
         public static void Stop()
         {
+            EngineLoop.SendQuit();
             if (server != null) server.Dispose();
             server = null;
         }
@@ -151,9 +153,10 @@ namespace Player
         }
 
         // What is shown: each visible Text with its path, screen position and text, each clickable object
-        // with its path and whether it is interactable, and each other visible Image with its path, position,
-        // size, sprite, colour (when not white) and fill (when filled). Only the canvas is drawn; objects
-        // shrunk to nothing, masked away, transparent or off the screen are not shown.
+        // with its path, colour (when not white) and whether it is interactable, each slider with its value
+        // and range, and each other visible Image with its path, position, size, sprite, colour (when not
+        // white) and fill (when filled). Only the canvas is drawn; objects shrunk to nothing, masked away,
+        // transparent or off the screen are not shown.
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
@@ -196,22 +199,30 @@ namespace Player
                     {
                         sb.Append(sel is Button ? "button " : "toggle ").Append(line);
                         if (sel is Toggle tg) sb.Append(tg.isOn ? " on" : " off");
+                        if (g != null) sb.Append(Colour(g.color));
                         sb.Append(sel.IsInteractable() ? " interactable\n" : " not-interactable\n");
                     }
                 }
+                else if (sel is Slider sl)
+                    sb.Append("slider ").Append(line).Append(' ').Append(sl.value.ToString("0.00", CultureInfo.InvariantCulture)).Append(" of ")
+                      .Append(sl.minValue.ToString(CultureInfo.InvariantCulture)).Append("..").Append(sl.maxValue.ToString(CultureInfo.InvariantCulture)).Append('\n');
                 else if (et != null && et.enabled)
                     sb.Append("touch  ").Append(line).Append(" interactable\n");
                 else if (g is Image img && img.color.a > 0.01f && Size(rt) is Vector2 size && size.x >= 1 && size.y >= 1)
                 {
                     sb.Append("image  ").Append(line).Append(' ').Append((int)size.x).Append('x').Append((int)size.y)
                       .Append(" \"").Append(Art(img.overrideSprite)).Append('"');
-                    Color c = img.color;
-                    if (c != Color.white) sb.Append(" colour ").Append(string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.00", CultureInfo.InvariantCulture))));
+                    sb.Append(Colour(img.color));
                     if (img.type == Image.Type.Filled) sb.Append(" fill ").Append(img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                     sb.Append('\n');
                 }
             }
             foreach (Transform c in t) Walk(c.gameObject, sb, paths, clip);
+        }
+
+        static string Colour(Color c)
+        {
+            return c == Color.white ? "" : " colour " + string.Join(",", new[] { c.r, c.g, c.b, c.a }.Select(v => v.ToString("0.00", CultureInfo.InvariantCulture)));
         }
 
         // Its size on the screen, in whole pixels.

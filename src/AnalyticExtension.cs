@@ -98,7 +98,7 @@ public static class AnalyticExtension
             Answers.LogInvite("FACEBOOK_FEED", new Dictionary<string, object>()
             {
                 { "level",level},
-                { "puzzle",GameManager.instance.progressStr},
+                { "puzzle",puzzle},
                 { "lang",Localization.LanguageCode}
             });
 

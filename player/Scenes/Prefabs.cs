@@ -19,13 +19,14 @@ namespace Player.Scenes
             Prefabs p = new Prefabs();
             Transform h = Ui.Obj("Prefabs", parent, 0, 0, 1242, 2208, false).transform;
 
-            // Board letter: child 0 "Image", then "Text"; tagged and with a collider for the drag raycast.
+            // Board letter: child 0 "Image", then "Text" in the colour Letter fades back to; tagged and with a
+            // collider for the drag raycast.
             GameObject l = p.Letter = Ui.Obj("Letter", h, 0, 0, 300, 300);
             l.tag = "Letter";
             l.AddComponent<Letter>();
             l.AddComponent<BoxCollider2D>().size = new Vector2(300, 300);
             Ui.Img("Image", l.transform, 0, 0, 300, 300).sprite = Ui.Sprite("letter", 300, 300);
-            Ui.Txt("Text", l.transform, 0, 0, 300, 300, "", 225);
+            Ui.Txt("Text", l.transform, 0, 0, 300, 300, "", 225).color = new Color(0.1875f, 0.23046875f, 0.28125f);
 
             // Slot of a hidden word: its Image is the slot background; letter, image and hint start hidden.
             Image bl = Ui.Img("BlankLetter", h, 0, 0, 62, 62);

@@ -1,6 +1,6 @@
 // The main scene's overlays and windows (part of the main scene as the editor held it): tutorials and
-// the hand, completion screen, coin animation, the shared backdrop, store, wheel, daily reward, language,
-// invite, avatar, account pick, rating, message dialog, loading screen, splash overlay, particles.
+// the hand, completion screen, the shared backdrop, store, wheel, daily reward, language, invite, avatar,
+// account pick, rating, coin animation, message dialog, loading screen, splash overlay, particles.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -27,7 +27,6 @@ namespace Player.Scenes
             Transform c = canvas;
             BuildTutorials(c);
             BuildPuzzleComplete(c);
-            BuildAnimatedCoin(c);
 
             // The backdrop shared by the windows: hidden (Image disabled); a tap closes the active panel.
             Image backdrop = HiddenBackdrop("Backdrop", c);
@@ -41,6 +40,9 @@ namespace Player.Scenes
             BuildAvatar(c);
             BuildAccountPick(c);
             BuildRating(c);
+            // The coin popup shows while a window is still open (wheel win, invite, purchase, daily
+            // reward), so it is drawn above the windows; the message dialog stays on top.
+            BuildAnimatedCoin(c);
 
             // Message dialog: its own backdrop below it; the dialog is shown by scaling it up.
             Image dbg = HiddenBackdrop("DialogBackdrop", c);
@@ -101,7 +103,8 @@ namespace Player.Scenes
             Ui.On(pz, tut0, "EndTutorial");
             Ui.Txt("Text", Ui.Obj("Title", pz.transform, 275, -40, 551, 70).transform, 0, 0, 551, 70, "", 48);
             Transform letters = Ui.Obj("Letters", pz.transform, 0, 0, 551, 551).transform;
-            for (int i = 0; i < 4; i++) Ui.Txt("Letter" + i, letters, 0, 0, 275, 275, "", 100);
+            // GameManager places each letter by its left edge and its row's centre.
+            for (int i = 0; i < 4; i++) Ui.Txt("Letter" + i, letters, 0, 0, 275, 275, "", 100).rectTransform.pivot = new Vector2(0f, 0.5f);
             tut0.puzzleButton = pz.gameObject;
             foreach (GameObject g in new[] { play.gameObject, lvl.gameObject, pz.gameObject }) g.SetActive(false);
             t0.SetActive(false);

@@ -1,5 +1,5 @@
 // Stand-in for the Android Native Audio plugin (AndroidNativeAudio): a SoundPool of loaded sound files;
-// play reports the sound's file name to the log.
+// play and unload report the sound's file name to the log.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,7 +40,10 @@ public static class AndroidNativeAudio
 
     public static bool unload(int fileID)
     {
-        return pool != null && pool.Remove(fileID);
+        string file;
+        if (pool == null || !pool.Remove(fileID, out file)) return false;
+        Debug.Log("[AndroidNativeAudio] unload " + file);
+        return true;
     }
 
     public static void releasePool()

@@ -17,7 +17,7 @@ namespace UnityEngine
         static List<(Task task, Action onLoop)> pending = new List<(Task, Action)>();
         static List<(int due, Action action)> posted = new List<(int, Action)>();
         static List<Component> built;
-        static bool inFrame;
+        static bool inFrame, quitSent;
         static int? seed;
         internal static bool building;
         internal static double gameTime, realTime;
@@ -41,7 +41,7 @@ namespace UnityEngine
             lock (gate) { pending = new List<(Task, Action)>(); posted = new List<(int, Action)>(); }
             gameTime = realTime = 0;
             FrameCount = 0;
-            building = inFrame = false;
+            building = inFrame = quitSent = false;
             Life.noWake = 0;
             QuitRequested = false;
             OpenedUrls.Clear();
@@ -87,6 +87,14 @@ namespace UnityEngine
             Cloner.Fill(c);
             if (building) built.Add(c);
             else Life.Wake(c);
+        }
+
+        // The application ends: the active scripts hear OnApplicationQuit, once.
+        public static void SendQuit()
+        {
+            if (quitSent) return;
+            quitSent = true;
+            foreach (MonoBehaviour mb in behaviours.ToArray()) if (Runnable(mb)) Life.Call(mb, "OnApplicationQuit");
         }
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }

@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             get
             {
-                byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Path.GetFullPath(EngineLoop.DataPath ?? "")));
+                byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Path.TrimEndingDirectorySeparator(Path.GetFullPath(EngineLoop.DataPath ?? ""))));
                 return Convert.ToHexString(h).ToLowerInvariant();
             }
         }

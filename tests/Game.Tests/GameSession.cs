@@ -169,8 +169,12 @@ namespace Game.Tests
             if (f != null) f.SetValue(o, value); else o.GetType().GetProperty(name).SetValue(o, value);
         }
 
+        bool disposed;
+
         public void Dispose()
         {
+            if (disposed) return;
+            disposed = true;
             try { host.GetMethod("Stop").Invoke(null, null); } catch (Exception) { }
             context.Unload();
         }

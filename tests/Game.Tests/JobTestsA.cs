@@ -165,10 +165,22 @@ namespace Game.Tests
             game.Do("click LevelButton");
             Assert.Contains("button PuzzleButton", game.Screen());
             Assert.True((bool)gm.hand.activeInHierarchy);
-            Assert.Contains("text   Letter0 (0,1667) \"B\"", game.Screen());
-            game.Do("click PuzzleButton", "wait 1");
-            Assert.False((bool)gm.userInteractionEnabled);    // the scripted first puzzle shows the way first
-            game.Do("wait 7", "drag 328,1560 914,1560 328,974 914,974", "wait 10");
+            string s = game.Screen();
+            for (int i = 0; i < 4; i++)   // the button's letters stand over the first puzzle item's
+            {
+                var over = Regex.Match(s, @"text   Letter" + i + @" \((\d+),(\d+)\) ""(.)""");
+                var under = Regex.Match(s, @"PuzzleItem\(Clone\)\[0\]/Letters/PuzzleLetter\(Clone\)\[" + i + @"\] \((\d+),(\d+)\) ""(.)""");
+                Assert.Equal(under.Groups[3].Value, over.Groups[3].Value);
+                for (int k = 1; k <= 2; k++) Assert.InRange(int.Parse(over.Groups[k].Value) - int.Parse(under.Groups[k].Value), -8, 8);
+            }
+            game.Do("click PuzzleButton");
+            // The scripted first puzzle shows the way first: the walked letters light up, then none is lit.
+            game.WaitFor(() => game.Shows("Letter(Clone)[0]/Image (328,1560) 556x556 \"letter\" colour 0.27,0.70,0.61,1.00"), 3);
+            Assert.Contains("Letter(Clone)[3]/Image (914,974) 556x556 \"letter\"\n", game.Screen());
+            Assert.False((bool)gm.userInteractionEnabled);
+            game.Do("wait 6");
+            Assert.DoesNotMatch(@"Letter\(Clone\).* colour", game.Screen());
+            game.Do("drag 328,1560 914,1560 328,974 914,974", "wait 10");
             Assert.Equal(1, game.Pref("puzzleProgressEnglish"));
             Assert.Contains("Tutorial2/LetterHintButton", game.Screen());
             Assert.Equal(70, game.Coins);
@@ -305,6 +317,9 @@ namespace Game.Tests
             Assert.False((bool)game.Get("UnityEngine.EngineLoop", "QuitRequested"));
             game.Do("key Escape", "wait 1", "click ConfirmButton");
             Assert.True((bool)game.Get("UnityEngine.EngineLoop", "QuitRequested"));
+            game.Dispose();   // the program ends: the sounds are unloaded and the pool released
+            Assert.Contains("[AndroidNativeAudio] unload SE/click.wav", game.Log.ToString());
+            Assert.Contains("[AndroidNativeAudio] releasePool", game.Log.ToString());
         }
 
         [Fact]

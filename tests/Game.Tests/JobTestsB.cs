@@ -107,6 +107,8 @@ namespace Game.Tests
             Assert.Contains("\"is_first_launch\":true", game.Log.ToString());
 
             // Gifts of 30 and 45 put in the store of the stopped server: one sum, sent with the last id, commits both.
+            // Past the tutorial the daily reward is due at the same start; the gift popup is above its window.
+            game.Call("UnityEngine.PlayerPrefs", "SetInt", "tutorial2", 1);
             string url = device.Server.Url;
             device.EditStore(store =>
             {
@@ -123,17 +125,22 @@ namespace Game.Tests
             game.Do("wait 4");
             Assert.Contains("CoinsText (621,984) \"+75 COINS\"", game.Screen());
             Assert.Contains("\"is_first_launch\":false", game.Log.ToString());
+            Assert.True(game.Shows("CollectButton"));
             game.Do("click ContinueButton");
             game.WaitFor(() => game.Coins == 145);
             game.WaitFor(() => Pending(game).Count == 0, 6);
             Assert.Equal(145, device.Balance(token));
             Assert.All(device.Store()["Gifts"].AsArray(), g => Assert.True((bool)g["Committed"]));
+            game.Do("click CollectButton", "wait 8");
+            Assert.DoesNotContain("instead of", game.Log.ToString());
+            Assert.Equal(165, game.Coins);
+            Assert.Equal(165, device.Balance(token));
 
             game = device.Start();
             game.Wait(5);
             Assert.False(game.Shows("ContinueButton")); // not offered again
-            Assert.Equal(145, game.Coins);
-            Assert.Equal(145, device.Balance(token));
+            Assert.Equal(165, game.Coins);
+            Assert.Equal(165, device.Balance(token));
         }
 
         [Fact]
@@ -320,7 +327,10 @@ namespace Game.Tests
 
             game.Call("UnityEngine.PlayerPrefs", "SetInt", "puzzleProgressEnglish", 31);
             game = device.Start();
-            game.Do("wait 2", "click Star4", "click RateButton", "wait 1");
+            game.Do("wait 2", "click ContinueButton", "wait 6", "click Star1");  // the welcome gift's popup is on top
+            Assert.Equal(new[] { "1.00,0.80,0.10", "1.00,0.80,0.10", "0.60,0.60,0.60", "0.60,0.60,0.60", "0.60,0.60,0.60" },
+                Regex.Matches(game.Screen(), @"button Star\d \(\d+,\d+\) colour ([\d.]+,[\d.]+,[\d.]+),1\.00").Select(m => m.Groups[1].Value));
+            game.Do("click Star4", "click RateButton", "wait 1");
             Assert.True(game.Shows("Thank you for rating the game."));
             Assert.Equal(1, game.Pref("is_rated"));
             var urls = ((IEnumerable)game.Get("UnityEngine.EngineLoop", "OpenedUrls")).Cast<string>();
