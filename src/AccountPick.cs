@@ -71,6 +71,9 @@ public class AccountPickWindow : MonoBehaviour {
 	}
 
 	public void SetPanel() {
+		// Rows from an earlier showing are removed before the new ones are built.
+		foreach (Transform row in fbAccountStateContent) Destroy (row.gameObject);
+		foreach (Transform row in deviceAccountStateContent) Destroy (row.gameObject);
 		if (FacebookManager.IsInitialized && FacebookManager.IsLoggedIn) {
 			int size = 100;
             string url = string.Format ("{0}{1}/picture?height={2}&width={3}", Facebook.Unity.Constants.GraphUrl, AccessToken.CurrentAccessToken.UserId, size, size);

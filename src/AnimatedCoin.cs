@@ -37,6 +37,8 @@ public class AnimatedCoin : MonoBehaviour {
 		// once.
 		if (_reason == User.TransactionType.GIFT) {
 			infoText.text = Localization.GetText("COIN_GIFT");
+			btn_continue.transform.localScale = Vector3.one;
+			btn_continue.GetComponent<Button>().interactable = true;
 			btn_continue.SetActive (true);
 		} else {
 			if (_reason == User.TransactionType.DAILY) {

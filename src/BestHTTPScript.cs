@@ -508,8 +508,7 @@ public static class BestHTTPScript
 
 	static void OnPostRequestSyncFinished(HTTPRequest request, HTTPResponse response)
 	{
-		// This callback reads StatusCode directly, so it expects a non-null response.
-		if (response.StatusCode < 300)
+		if (response != null && response.StatusCode < 300)
 		{
 			Debug.Log("Post Sync Finished at " + Time.time + " - " + response.DataAsText + " with Code: " + response.StatusCode);
 			// Local pending transactions are cleared only after the server accepts them. The
@@ -532,7 +531,8 @@ public static class BestHTTPScript
 			Debug.Log("Sync error!");
 			// The entries stay queued, and the next sync round sends them again.
 			GameManager.instance.isSyncing = false;
-			GameManager.instance.AddLog(response.StatusCode + "\n" + response.DataAsText);
+			if (response != null)
+				GameManager.instance.AddLog(response.StatusCode + "\n" + response.DataAsText);
 		}
 	}
 
@@ -611,7 +611,7 @@ public static class BestHTTPScript
 
 	static void OnPostRequestOverwriteFinished(HTTPRequest request, HTTPResponse response)
 	{
-		if (response.StatusCode < 300)
+		if (response != null && response.StatusCode < 300)
 		{
 			Debug.Log("Post Overwrite Finished!");
 			LoginData jsonObject = JsonMapper.ToObject<LoginData>(response.DataAsText);
@@ -866,7 +866,7 @@ public static class BestHTTPScript
 	}
 	static void OnPostRequestFacebookInviteFinished(HTTPRequest request, HTTPResponse response)
 	{
-		if (response.StatusCode < 300)
+		if (response != null && response.StatusCode < 300)
 		{
 			Debug.Log("OnPostRequestFacebookInvite - Post Sync Finished at " + Time.time + " - " + response.DataAsText);
 			PlayerPrefs.SetString("invite_history", response.DataAsText);
@@ -931,7 +931,7 @@ public static class BestHTTPScript
 
 	static void OnPostAppFlyerConversionData(HTTPRequest request, HTTPResponse response)
 	{
-		if (response.StatusCode < 300)
+		if (response != null && response.StatusCode < 300)
 		{
 			Debug.Log("SUCCESS ConversionData");
 

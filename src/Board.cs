@@ -1255,7 +1255,7 @@ public class Board : MonoBehaviour
             // hintCount doubles as the index of the next letter to reveal, since hints always go
             // left to right.
             int letterIndex = blankWords[minWordIndex].GetComponent<BlankWord>().hintCount;
-            float tweenTime;
+            float tweenTime = 0f;
             Vector3 v3;
 
             if (GameManager.instance.blankWordsViewType == 0)
@@ -1290,8 +1290,9 @@ public class Board : MonoBehaviour
 
             SaveLoad.saveGameState();
 
-            // Briefly blocks input so a quick second tap does not spend twice on the same frame.
-            StartCoroutine(GameManager.instance.DisableUserInteraction(0.5f));
+            // Blocks input until the list has scrolled to the word, and at least briefly, so a quick
+            // second tap does not spend twice on the same word.
+            StartCoroutine(GameManager.instance.DisableUserInteraction(Mathf.Max(0.5f, tweenTime)));
         }
     }
 
@@ -1405,7 +1406,7 @@ public class Board : MonoBehaviour
 
             AudioManager.instance.PlaySound(10);
 
-            float tweenTime;
+            float tweenTime = 0f;
             Vector3 v3;
 
             if (GameManager.instance.blankWordsViewType == 0)
@@ -1437,7 +1438,7 @@ public class Board : MonoBehaviour
 
             SaveLoad.saveGameState();
 
-            StartCoroutine(GameManager.instance.DisableUserInteraction(0.5f));
+            StartCoroutine(GameManager.instance.DisableUserInteraction(Mathf.Max(0.5f, tweenTime)));
         }
     }
 

@@ -3,7 +3,7 @@ using DG.Tweening;
 
 public class DestroyTutorial1 : StateMachineBehaviour
 {
-	void OnStateEnter()
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
 		// Deactivates rather than destroys the object, so SetActive(true) can show it again.
 		GameManager.instance.tutorial1GO.SetActive(false);

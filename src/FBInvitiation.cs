@@ -274,9 +274,8 @@ public class FBInvitiation : MonoBehaviour, IIItemListHandler
                 if (isInvitationSuccessFul)
                 {
                     int invite_condition = User.fb_invite_condition;
-                    // The reward count uses every selected item, which can be more than the capped
-                    // list actually sent.
-                    int selectedCount = friendInvitationItems.Values.Where(x => x != null && x.IsSelected).Count();
+                    // The reward count uses the capped list actually sent.
+                    int selectedCount = invitationInProgressList.Count;
                     AnalyticExtension.LogFB_Invites(selectedCount);
                     selectedCount += User.fb_invite_count;
 
@@ -372,6 +371,11 @@ public class FBInvitiation : MonoBehaviour, IIItemListHandler
         isInvitationHistoryLoaded = true;
         performedItemList.enabled = true;
         BestHTTPScript.getInvitationListAction -= GetInvitationListFunction;
+        if (inv == null)
+        {
+            uiUpdater.State = (int)UI_STATES.CONNECTION_ERROR;
+            return;
+        }
         Load();
     }
     private void OnSelectedFriendChange(bool status)

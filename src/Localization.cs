@@ -270,13 +270,16 @@ public static class Localization
                     if (string.IsNullOrEmpty(www.error))
                     {
                         // The texts are parsed before the cache is written, so a payload that
-                        // throws here is never cached.
-                        localizationData = JsonToDictionary(www.text);
+                        // throws here is never cached. They replace the active texts only if the
+                        // language was not changed during the download.
+                        Dictionary<string, string> languageData = JsonToDictionary(www.text);
+                        if (localLangConfig.LanguageCode == currentLanguageCode)
+                            localizationData = languageData;
                         localLangConfig.Version = serverLangConfig.Version;
                         isNeedConfigUpdate = true;
                         // This file is the cache read first by RefreshLocalizationData on later
                         // starts.
-                        File.WriteAllText(GetCachedLocalizationDataFilePath(currentLanguageCode), www.text);
+                        File.WriteAllText(GetCachedLocalizationDataFilePath(localLangConfig.LanguageCode), www.text);
                         Debug.Log(localLangConfig.Name + " is cached");
                     }
                     else

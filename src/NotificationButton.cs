@@ -11,7 +11,7 @@ public class NotificationButton : MonoBehaviour {
         // for on and 0 for off.
         comboBox.Switch(PlayerPrefs.GetInt("notification", 1));
 
-        if (PlayerPrefs.GetInt("notification") == 1)
+        if (PlayerPrefs.GetInt("notification", 1) == 1)
         {
             isNotificationOn = true;
             OneSignal.SetSubscription(true);

@@ -111,11 +111,11 @@ public class Photo : MonoBehaviour {
 
 	private void DownloadTexture()
 	{
-        // While a download is running, new requests are ignored, so a changed URL during a
-        // download is not fetched.
+        // A download still running is for an older URL, so it is dropped for the new one.
         if (httpRequest != null && httpRequest.State == HTTPRequestStates.Processing)
         {
-            return;
+            httpRequest.Callback = null;
+            httpRequest.Abort();
         }
         httpRequest = new HTTPRequest (new Uri (photoUrl));
 		httpRequest.Callback = OnDownloadComplete;

@@ -11,7 +11,7 @@ public static class SaveLoad {
 		Debug.Log ("Trying to save... "+Time.time);
 		try {
 				BinaryFormatter bf = new BinaryFormatter();
-				FileStream file = File.Create (_gameSavePath);
+				using FileStream file = File.Create (_gameSavePath);
 				bf.Serialize(file, GameManager.instance.saveData);
 				file.Close(); 
 		} catch(Exception ex){
@@ -25,7 +25,7 @@ public static class SaveLoad {
 		if(File.Exists(_gameSavePath)){
 			try {
 				BinaryFormatter bf = new BinaryFormatter();
-				FileStream file = File.Open (_gameSavePath, FileMode.Open);
+				using FileStream file = File.Open (_gameSavePath, FileMode.Open);
 				GameManager.instance.saveData = (SaveData)bf.Deserialize (file);
 				file.Close();
 				Debug.Log ("Save File Loaded");

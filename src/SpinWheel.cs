@@ -57,6 +57,8 @@ public class SpinWheel : MonoBehaviour
 
 	private bool isSpeedingUp;
 
+	private bool isPayingToSpin;
+
 	private bool isSpeedingDown;
 
 	public bool isUpdated;
@@ -268,8 +270,8 @@ public class SpinWheel : MonoBehaviour
 
 	public void SpinTheWheel()
 	{
-		// Taps are ignored while the wheel is moving.
-		if (!isSpeedingUp && !isSpeedingDown && !isStopping)
+		// Taps are ignored while the wheel is moving or a spin's coin is still flying.
+		if (!isSpeedingUp && !isSpeedingDown && !isStopping && !isPayingToSpin)
 		{
 			// Free spins are used before coins.
 			if (User.spinChance > 0)
@@ -278,6 +280,7 @@ public class SpinWheel : MonoBehaviour
 			}
 			else if (User.coins >= coinsNeededToSpin)
 			{
+				isPayingToSpin = true;
 				StartCoroutine(SpinWheelCoinAnimation(coinsNeededToSpin));
 			}
 			else
@@ -374,15 +377,16 @@ public class SpinWheel : MonoBehaviour
 			Sequence seq = DOTween.Sequence();
 			if (i == createXCoin - 1)
 			{
-				seq.Insert(0f, rect.DOMove(coinAnimationEndPos.anchoredPosition3D, 0.5f)).Insert(0.1f, img.DOFade(0f, 0.4f)).OnComplete(delegate
+				seq.Insert(0f, rect.DOMove(coinAnimationEndPos.position, 0.5f)).Insert(0.1f, img.DOFade(0f, 0.4f)).OnComplete(delegate
 				{
 					Object.Destroy(temp);
+					isPayingToSpin = false;
 					SpinTheWheelAfterCoinAnimation();
 				});
 			}
 			else
 			{
-				seq.Insert(0f, rect.DOMove(coinAnimationEndPos.anchoredPosition3D, 0.5f)).Insert(0.1f, img.DOFade(0f, 0.4f)).OnComplete(delegate
+				seq.Insert(0f, rect.DOMove(coinAnimationEndPos.position, 0.5f)).Insert(0.1f, img.DOFade(0f, 0.4f)).OnComplete(delegate
 				{
 					Object.Destroy(temp);
                 });

@@ -1,5 +1,5 @@
 // Stand-in for Unity's built-in components the scripts use: Camera, Collider2D/BoxCollider2D with Physics2D.Raycast,
-// Animator, StateMachineBehaviour, ParticleSystem, AudioSource.
+// Animator, StateMachineBehaviour with AnimatorStateInfo, ParticleSystem, AudioSource.
 using System;
 using System.Collections.Generic;
 
@@ -96,7 +96,12 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; }
     }
 
-    public abstract class StateMachineBehaviour : ScriptableObject { }
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public struct AnimatorStateInfo { }
 
     public sealed class ParticleSystem : Component
     {

@@ -448,7 +448,8 @@ namespace Game.Tests
             for (int spins = 0; game.Coins >= 100 && spins < 30; spins++)
             {
                 int before = game.Coins, free = (int)game.Get("User", "spinChance");
-                game.Do("click SpinWheelPanel/SpinButton", "wait 12");
+                // A second tap while the paid spin's coin is flying or the wheel turns changes nothing.
+                game.Do("click SpinWheelPanel/SpinButton", "wait 0.2", "click SpinWheelPanel/SpinButton", "wait 12");
                 string text = Regex.Match(game.Screen(), @"SpinText \(\d+,\d+\) ""([^""]*)""").Groups[1].Value;
                 var won = Regex.Match(text, @"^You won (\d+) coins!$");
                 float angle = ((dynamic)game.Get("SpinWheel", "instance")).wheelParts.transform.rotation.eulerAngles.z;

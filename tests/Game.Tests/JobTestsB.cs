@@ -136,11 +136,29 @@ namespace Game.Tests
             Assert.Equal(165, game.Coins);
             Assert.Equal(165, device.Balance(token));
 
+            // A gift found at the sign-in after the connection is back, in the same run: its Continue works
+            // again; its sync, sent while the server is down, gets no answer and is sent again later.
+            device.EditStore(store =>
+            {
+                store["Gifts"].AsArray().Add(new JsonObject { ["Id"] = (int)store["NextId"], ["PlayerId"] = (int)gift["PlayerId"],
+                    ["Name"] = "gift", ["Amount"] = 10, ["Reason"] = "gift", ["Committed"] = false });
+                store["NextId"] = (int)store["NextId"] + 1;
+            });
+            game.Do("network off", "wait 5", "network on", "wait 10");
+            Assert.Contains("CoinsText (621,984) \"+10 COINS\"", game.Screen());
+            device.Server.Dispose();
+            game.Do("click ContinueButton");
+            game.WaitFor(() => game.Coins == 175);
+            game.WaitFor(() => game.Log.ToString().Contains("Sync error!"));
+            device.EditStore(store => { });
+            game.WaitFor(() => Pending(game).Count == 0, 10);
+            Assert.Equal(175, device.Balance(token));
+
             game = device.Start();
             game.Wait(5);
             Assert.False(game.Shows("ContinueButton")); // not offered again
-            Assert.Equal(165, game.Coins);
-            Assert.Equal(165, device.Balance(token));
+            Assert.Equal(175, game.Coins);
+            Assert.Equal(175, device.Balance(token));
         }
 
         [Fact]
@@ -247,6 +265,31 @@ namespace Game.Tests
             game.Do("click FBInviteWindow/CloseButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
             Assert.True(game.Shows("FriendItem(Clone)[0]/NameText (621,1504) \"Lucas\"")); // the invited are left out
             Assert.False(game.Shows("\"Emma\""));
+
+            // 52 of 55 friends picked, scrolling down the list: one request takes 50, and only those count.
+            using var many = new Device();
+            var account = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Facebook", "account.json")));
+            account["friends"] = new JsonArray(Enumerable.Range(0, 55).Select(i =>
+                (JsonNode)new JsonObject { ["id"] = "2000" + i, ["first_name"] = "F" + i, ["name"] = "Friend " + i }).ToArray());
+            string file = Path.Combine(many.DataDir, "account.json");
+            File.WriteAllText(file, account.ToJsonString());
+            many.PlayTutorials();
+            game = many.Start(file);
+            game.Do("wait 3", "click CollectButton", "wait 5", "click MenuButton", "wait 1", "click MenuPanel/InviteButton", "wait 3");
+            int picked = 0;
+            for (int round = 0; picked < 52 && round < 20; round++, game.Do("drag 621,700 621,1400", "wait 1"))
+                foreach (Match m in Regex.Matches(game.Screen(), @"toggle (FriendItem\(Clone\)\[\d+\]) \(\d+,(\d+)\) off")
+                    .Where(r => int.Parse(r.Groups[2].Value) > 620).Take(52 - picked))  // rows clear of the reward text
+                {
+                    game.Do("click " + m.Groups[1].Value);
+                    picked++;
+                }
+            Assert.Equal(52, picked);
+            Assert.DoesNotContain("instead of", game.Log.ToString());
+            game.Do("click Ready/InviteButton", "wait 8");
+            Assert.Equal(50, many.ServerPlayer(game.Token)["Invited"].AsArray().Count);
+            Assert.Equal(0, game.Pref("fb_invite_count"));
+            Assert.Equal(520 + 20 + 10 * 100, game.Coins);
         }
 
         [Fact]

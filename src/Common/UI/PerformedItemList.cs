@@ -177,9 +177,9 @@ namespace Common.UI
         }
         public void Clear()
         {
-            for (int i = items.Count - 1; i >= 0; i--)
+            for (int i = contentRectTransform.childCount - 1; i >= 0; i--)
             {
-                Destroy(items[i]);
+                Destroy(contentRectTransform.GetChild(i).gameObject);
             }
             ClearArgs();
         }

@@ -93,7 +93,7 @@ namespace view.common {
 				GameObject oldItem = null;
 				GameObject item;
 				if (listDelegate is IItemListRecycleHandler) {
-					if (i < _allItems.Count - 1) {
+					if (i < _allItems.Count) {
 						oldItem = _allItems [i];
 					}
 					item = (listDelegate as IItemListRecycleHandler).getListItem (id, i,oldItem);

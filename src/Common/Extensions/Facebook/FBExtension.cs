@@ -63,15 +63,18 @@ namespace Common.Extensions.Facebook
             {
                 if (string.IsNullOrEmpty(scopeResult.Error))
                 {
+                    FBPermissionsResponseView permissions;
                     try
                     {
-                        callBack(FBPermissionsResponseView.FromJson(scopeResult.RawResult));
+                        permissions = FBPermissionsResponseView.FromJson(scopeResult.RawResult);
                     }
                     catch (Exception e)
                     {
                         callBack(null);
                         Debug.LogException(e);
+                        return;
                     }
+                    callBack(permissions);
                 }
                 else
                 {
@@ -160,7 +163,7 @@ namespace Common.Extensions.Facebook
 
             // Resolves to the overload that takes a float? and a dictionary, because param is a
             // Dictionary.
-            LogEvent(category, null, param);
+            LogEvent(category, valueToSum, param);
         }
     }
 }
